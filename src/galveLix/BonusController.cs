@@ -1,0 +1,83 @@
+using dralaVio;
+using branoren;
+using UnityEngine;
+
+namespace galveLix
+{
+	public class BonusController : DestructibleObstacle
+	{
+		private int _multiplier;
+		private Transform _modelTransform;
+		private AudioSource _bonusAdd;
+
+		public int multiplier
+		{
+			get { return _multiplier; }
+			set { _multiplier = value; }
+		}
+
+		public override void explode()
+		{
+			_brokenTransform.localPosition = _solidTransform.localPosition;
+			_brokenTransform.localScale = _solidTransform.localScale;
+			
+			base.explode();
+		}
+
+		public void OnTriggerEnter(Collider collider)
+		{
+			if (collider.CompareTag("Player") || collider.CompareTag("VehicleAvatar") || collider.CompareTag("VehicleWheel"))
+			{
+				if (collider.CompareTag("Player") || collider.CompareTag("VehicleAvatar"))
+				{
+					ObstacleManager obstacleManager = GalveLix.instance.obstacleManager;
+					obstacleManager.hasBonus = false;
+
+					SettingManager.instance.questTrigger(this);
+
+					GalveLix.instance.addCups(multiplier, transform.position);
+					
+					_bonusAdd.Play();
+				}
+
+				explode();
+			}
+		}
+
+		public override void Awake()
+		{
+			base.Awake();
+			
+			_modelTransform = _solidTransform.FindChild("Model");
+			_bonusAdd = transform.FindChild("Sound").GetComponent<AudioSource>();
+		}
+
+		public override void OnDisable()
+		{
+			if (_collider.enabled)
+			{
+				ObstacleManager obstacleManager = GalveLix.instance.obstacleManager;
+				obstacleManager.resetBonusSequence();
+				obstacleManager.hasBonus = false;
+			}
+			
+			base.OnDisable();
+		}
+
+		public override void Update()
+		{
+			base.Update();
+			
+			Vector3 localPosition = _modelTransform.localPosition;
+			localPosition.y = 0.2f + Mathf.Sin(Time.timeSinceLevelLoad * 14f) * 0.2f;
+			
+			Vector3 localScale = _modelTransform.localScale;
+			localScale.x = 0.9f + Mathf.Sin(Mathf.PI + Time.timeSinceLevelLoad * 14f) * 0.1f;
+			localScale.y = 0.9f + Mathf.Sin(Time.timeSinceLevelLoad * 14f) * 0.1f;
+			localScale.z = localScale.x;
+			
+			_modelTransform.localPosition = localPosition;
+			_modelTransform.localScale = localScale;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using System;
+
+namespace galveLix
+{
+	public class DayEnvironment : Environment
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace galveLix
+{
+    public class PowerUpPassability : PowerUp
+    {
+
+    }
+}

@@ -1,0 +1,5 @@
+namespace galveLix
+{
+	public class RailwayElement : RoadElement
+	{ }
+}
