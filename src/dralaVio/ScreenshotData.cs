@@ -1,4 +1,3 @@
-using itp;
 using UnityEngine;
 using UnityEngine.Rendering;
 

@@ -1,5 +1,4 @@
 using branoren;
-using doodleCamp;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using SimpleJSON;
 using galveLix;
 using dralaVio;
 using UnityEngine;
@@ -23,6 +22,7 @@ public class StorePanel : Panel
 
         if (success) {	       	    
     	    SpareManager.instance.addSparePack(identifier);
+    	    Workshop.instance.menu.invalidatePalettes();
 
             close();
             Workshop.instance.menu.storeGratitudePanel.open(SpareManager.instance.getSparePack(identifier));

@@ -347,6 +347,15 @@ namespace galveLix
 			timer.removeEventListener("timerComplete", onGameOverTimerComplete);
 
 			SettingManager.instance.questTrigger(player);
+
+			// Skipped when there is no record, so no division by a zero record happens;
+			// isContinueAllowed then keeps its previous value.
+			if(!SettingManager.instance.tutorialEnabled && SocialDecorator.instance.distanceTop>0) {
+				float distanceAchievement = ((float)SocialDecorator.instance.distance / SocialDecorator.instance.distanceTop);
+				SettingManager.instance.isContinueAllowed = (distanceAchievement>0.65f);
+				Console.trace("distanceAchievement = " + distanceAchievement);
+			}
+
 			mainMenu.showFinishMenu(SettingManager.instance.tutorialEnabled);
 
 			// Start reads gameSessionCount: above zero, the next Start skips the start menu and
@@ -365,14 +374,6 @@ namespace galveLix
 				SettingManager.instance.tutorialEnabled = false;
 
 			} else {
-				// Skipped when there is no record, so no division by a zero record happens;
-				// isContinueAllowed then keeps its previous value.
-				if(SocialDecorator.instance.distanceTop>0) {
-					float distanceAchievement = (SocialDecorator.instance.distance / SocialDecorator.instance.distanceTop);
-					SettingManager.instance.isContinueAllowed = (distanceAchievement>0.65f);
-					Console.trace("distanceAchievement = " + distanceAchievement);
-				}
-
 				if((SocialDecorator.instance.distance>SocialDecorator.instance.distanceTop) ||
 				   (SocialDecorator.instance.speed>SocialDecorator.instance.speedTop))
 				{

@@ -131,14 +131,14 @@ namespace galveLix
             {
                 case "?":
                     string str = "Console command list:\n" +
-                        " - add_spare 'id' 'count' - adds spares.\n" +
+                        " - add-spare 'id' 'count' - adds spares.\n" +
                         " - ads - shows mediation test suite.\n" +
                         " - ads-val - mediation validsation.\n" +
                         " - clear - clears console.\n" +
                         " - log - outputs Unity's crash logs.\n" +
                         " - cups 'value' - updates player's cups amount.\n" +
                         " - games 'value' - updates overal game sessions player had played.\n" +
-                        " - notify 'value' - fires notification after one minute (1), or cancels it and resets app icon budge number (0).\n" +
+                        " - notify 'value' - fires notification after 10 seconds (1), or cancels it and resets app icon budge number (0).\n" +
                         " - tutorial 'value' - enables (1) or disables (0) tutrial mode for next race.";
                     Console.warning(str);
 

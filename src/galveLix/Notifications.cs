@@ -185,10 +185,14 @@ namespace galveLix
             Console.trace("SettingManager.instance.isContinueAllowed: " + SettingManager.instance.isContinueAllowed);
             Console.trace("SettingManager.instance.cups: " + SettingManager.instance.cups);
 
-            chooseFirstLine(false, isPlayerRewarded);
+            if (SettingManager.instance.isContinueAllowed && !SettingManager.instance.isContinue) {
+                chooseFullLine(false);
+            } else {
+                chooseFirstLine(false, isPlayerRewarded);
 
-            if (SettingManager.instance.getGiftIndex() > 0)
-                chooseSecondLine(false, isPlayerRewarded);
+                if (SettingManager.instance.getGiftIndex() > 0)
+                    chooseSecondLine(false, isPlayerRewarded);
+            }
 
             AnalyticsDecorator.instance.showNotification(_firstLine);
             AnalyticsDecorator.instance.showNotification(_secondLine);

@@ -7,7 +7,6 @@ namespace galveLix
 	using System.Collections.Generic;
 
 	using branoren;
-	using doodleGame.Singleton;
 
 	public abstract class Quest
 	{

@@ -13,7 +13,9 @@ namespace galveLix
 	public class QuestFactory
 	{
 		// 用车辆可以做的个性化任务
-		private static readonly Dictionary<string, System.Type> vehicleQuestTable = new Dictionary<string, System.Type> ();
+		private static readonly Dictionary<string, System.Type> vehicleQuestTable = new Dictionary<string, System.Type> {
+			{ "FormulaTwoQuest", typeof(FormulaTwoQuest) }
+		};
 
 		// 所有车辆都可以做的任务
 		private static readonly Dictionary<string, System.Type> sharedQuestTable = new Dictionary<string, System.Type> {

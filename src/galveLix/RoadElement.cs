@@ -196,6 +196,26 @@ namespace galveLix
 							}
 						}
 					}
+
+					if (player.powerUp != null && _stageLanes.Count > 0)
+					{
+						GameObject powerUp = obstacleManager.createPowerUp();
+						if (powerUp)
+						{
+							powerUp.transform.localPosition = new Vector3(_stageLanes[0], 0, transform.position.z);
+							_stageLanes.RemoveAt(0);
+						}
+					}
+
+					if (_stageLanes.Count > 0)
+					{
+						GameObject questObject = obstacleManager.createQuestObject(_stageLanes);
+						if (questObject)
+						{
+							questObject.transform.localPosition = new Vector3(_stageLanes[0], 0, transform.position.z);
+							_stageLanes.RemoveAt(0);
+						}
+					}
 				}
 			}
 			

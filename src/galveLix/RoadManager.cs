@@ -109,7 +109,7 @@ public void updateLocale()
 			else if(!hasStadium && Random.value < stadiumProbability)
 			{
 				int index = Random.Range(1,3);
-				GameObject stadium = ObjectPool.getInstance("RoadElement_stadium_"+1,false);
+				GameObject stadium = ObjectPool.getInstance("RoadElement_stadium_"+index,false);
 				roadElement = stadium.GetComponent<RoadElement>();
 			}
 			else
@@ -140,7 +140,7 @@ public void updateLocale()
 		{
 			GameObject go;
 			float newDistanceY = (float)SocialDecorator.convertScoreToDistance(SocialDecorator.instance.distanceTop); 
-			float distanceY = _frontPosition.z;
+			float distanceY = -_frontPosition.z;
 			if(!SettingManager.instance.tutorialEnabled && !_elementNewDistanceAdded && newDistanceY <= distanceY && newDistanceY > 0)
 			{
 				go = ObjectPool.getInstance("RoadElement_record",false);

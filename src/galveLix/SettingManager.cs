@@ -194,6 +194,7 @@ namespace galveLix {
                 SlotManager.instance.flush();
                 initDefaults();
 
+                isInitialized = true;
                 flush();
             } else {
                 restore();

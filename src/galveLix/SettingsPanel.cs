@@ -74,7 +74,7 @@ namespace galveLix {
 		// FUNCTIONS
 		// ======================================================
 
-		public void applyState(bool updateEverything) {
+		public void applyState(bool updateEverything = false) {
 
 			var snd = SettingManager.instance.soundEnabled;
 			var mfx = SettingManager.instance.musicEnabled;

@@ -498,8 +498,8 @@ namespace galveLix {
 				var android = transform.FindChild("AndroidIcon");
 				var ios = transform.FindChild("IOSIcon");
 				
-				android.gameObject.SetActive(false);
-				ios.gameObject.SetActive(false);
+				android.gameObject.SetActive(Application.platform == RuntimePlatform.Android);
+				ios.gameObject.SetActive(Application.platform != RuntimePlatform.Android);
 				
 				if(Application.platform == RuntimePlatform.Android)	return android.GetComponent<ElementAccentuator>();
 				else												return ios.GetComponent<ElementAccentuator>();

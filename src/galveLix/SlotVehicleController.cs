@@ -5,13 +5,6 @@ namespace galveLix
 	using System.Collections.Generic;
 
 	using dralaVio;
-	using dralaVio.Tool;
-
-	using doodleGame;
-	using doodleGame.Singleton;
-
-	using doodleProduct;
-	using doodleProduct.Singleton;
 
 	using branoren;
 

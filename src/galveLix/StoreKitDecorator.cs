@@ -274,7 +274,7 @@ namespace galveLix {
             Console.warning("Transactions restored.");
 
             if(onPurchasesRestoredEvent != null) {
-                onPurchasesRestoredEvent(true);
+                onPurchasesRestoredEvent(success);
             }
 
             _restoreInProgress = false;

@@ -6,6 +6,8 @@ namespace galveLix
 	{
 		public override void OnEnable()
 		{
+			base.OnEnable();
+
 			wheelBackLeft = transform.FindChild( "WheelBackLeft" );
 			wheelBackRight = transform.FindChild( "WheelBackRight" );
 			wheelFrontLeft = transform.FindChild( "WheelFrontLeft" );

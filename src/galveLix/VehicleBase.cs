@@ -3,7 +3,6 @@ namespace galveLix
 	using UnityEngine;
 
 	using branoren;
-	using doodleProduct;
 
 	public class VehicleBase : MonoBehaviour
 	{
@@ -22,6 +21,7 @@ namespace galveLix
 			Normal,
 			Long
 		}
+		public const Type CONTROLLER_TYPE_FORMULAONE = Type.Normal;
 
 		// Environment preset: day, night, etc.
 		[Tooltip( "Environment preset: day, night, etc." )]

@@ -3,7 +3,6 @@ namespace galveLix
 	using UnityEngine;
 
 	using branoren;
-	using doodleProduct;
 
 	public class VehicleController : VehicleBase
 	{

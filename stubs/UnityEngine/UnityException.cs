@@ -1,0 +1,11 @@
+// Stand-in for Unity's UnityEngine.UnityException.
+using System;
+
+namespace UnityEngine
+{
+	public sealed class UnityException : Exception
+	{
+		public UnityException() : base("A Unity Runtime error occurred!") { }
+		public UnityException(string message) : base(message) { }
+	}
+}

@@ -1,0 +1,91 @@
+// The mends of issue 8 that touch the race, one test each that fails without its mend. The Continue bar is
+// RaceTests.continueBarLetsTheRaceGoOnFor15Cups and the new-record gate RaceTests.roadMarkersStartGateKmLapsAndRecordGate.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using galveLix;
+using Xunit;
+
+public class MendTests : RaceBase
+{
+	static List<string> onRoad(Component under)
+	{
+		List<string> names = new List<string>();
+		foreach (Transform t in under.transform) if (t.gameObject.activeSelf) names.Add(t.name);
+		return names;
+	}
+
+	// only for a vehicle that carries a power-up: picking one up activates it
+	[Theory]
+	[InlineData("Chopper", true)]
+	[InlineData("FormulaOne", false)]
+	public void powerUpsAppearOnTheRoad(string vehicle, bool carriesOne)
+	{
+		race(vehicle);
+		obstacles.powerUpProbability = 1f;
+		bool seen = false;
+		for (int i = 0; i < 10 && !seen; i++)
+		{
+			cmd("run 1");
+			seen = onRoad(obstacles).Contains("PowerUp");
+		}
+		Assert.Equal(carriesOne, seen);
+	}
+
+	[Fact]
+	public void formulaTwoQuestIsMadeAndPlacesItsPitStop()
+	{
+		race("FormulaTwo");
+		UnityEngine.Random.InitState(1); // first value below 0.35: the vehicle's own quest
+		Assert.True(UnityEngine.Random.value < 0.35f);
+		UnityEngine.Random.InitState(1);
+		Quest quest = QuestFactory.create("FormulaTwoQuest");
+		Assert.IsType<FormulaTwoQuest>(quest);
+		SettingManager.instance.quest = quest;
+		GameObject pit = null;
+		for (int i = 0; i < 10 && pit == null; i++)
+		{
+			cmd("run 1");
+			foreach (PitStopController p in obstacles.GetComponentsInChildren<PitStopController>()) pit = p.gameObject;
+		}
+		Assert.NotNull(pit);
+		ahead(pit, 0f, 10f);
+		cmd("run 0.6");
+		Assert.Contains("1/25", quest.getDesciption());
+	}
+
+	[Fact]
+	public void bothStadiumsShow()
+	{
+		race();
+		RoadManager road = GalveLix.instance.roadManager;
+		road.overrideProbabilities = true;
+		road.avenueProbability = road.crossProbability = road.railwayProbability = 0f;
+		road.stadiumProbability = 1f;
+		HashSet<string> seen = new HashSet<string>();
+		for (int i = 0; i < 40 && seen.Count < 2; i++)
+		{
+			cmd("run 1");
+			foreach (string n in onRoad(road)) if (n.StartsWith("RoadElement_stadium_")) seen.Add(n);
+		}
+		Assert.Equal(new[] { "RoadElement_stadium_1", "RoadElement_stadium_2" }, new SortedSet<string>(seen));
+	}
+
+	[Fact]
+	public void trojanHorseCanBePlacedAndDriven()
+	{
+		TextWriter stdout = System.Console.Out;
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
+		try
+		{
+			race("TrojanHorse");
+			cmd("run 2");
+		}
+		finally { System.Console.SetOut(stdout); }
+		Assert.Equal("TrojanHorse", player.vehicle.name);
+		Assert.DoesNotContain("[Exception]", log.ToString());
+		Assert.True(player.distance > 30f);
+	}
+}
