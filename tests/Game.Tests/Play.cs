@@ -23,6 +23,9 @@ public abstract class Play : IDisposable
 	}
 
 	protected readonly string saves;
+	// what the run logs: an exception the engine caught in a script fails the test
+	readonly TextWriter _out = System.Console.Out;
+	readonly StringWriter _log = new StringWriter();
 
 	protected Play()
 	{
@@ -30,6 +33,7 @@ public abstract class Play : IDisposable
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", saves);
 		Scenes.registerAll();
 		restart();
+		System.Console.SetOut(_log);
 	}
 
 	/// <summary>Quits and starts the program again: no objects, the game's statics as at a start; the saves stay.</summary>
@@ -46,6 +50,8 @@ public abstract class Play : IDisposable
 	public void Dispose()
 	{
 		StandIn.Reset();
+		System.Console.SetOut(_out);
 		try { Directory.Delete(saves, true); } catch (IOException) { }
+		Assert.DoesNotContain("[Exception]", _log.ToString());
 	}
 }
