@@ -67,38 +67,33 @@ public class Console : MonoBehaviour
 
 	public static void trace(params object[] args)
 	{
-		if (!DEBUG) {
-			return;
-		}
-		string message = join(args);
-		addLine(message);
-		Debug.Log(message);
+		log(args, Debug.Log);
 	}
 
 	public static void warning(params object[] args)
 	{
-		if (!DEBUG) {
-			return;
-		}
-		string message = join(args);
-		addLine(message);
-		Debug.LogWarning(message);
+		log(args, Debug.LogWarning);
 	}
 
 	public static void error(params object[] args)
 	{
-		if (!DEBUG) {
-			return;
-		}
-		string message = join(args);
-		addLine(message);
-		Debug.LogError(message);
+		log(args, Debug.LogError);
 	}
 
 	/// <summary>Empties the console's panel.</summary>
 	public void clear()
 	{
 		_lines.Clear();
+	}
+
+	private static void log(object[] args, Action<object> write)
+	{
+		if (!DEBUG) {
+			return;
+		}
+		string message = join(args);
+		addLine(message);
+		write(message);
 	}
 
 	private static string join(object[] args)
