@@ -24,6 +24,8 @@ public static partial class Scenes
 		if (_registered) return;
 		_registered = true;
 		buildResources();
+		// the project's physics settings: a car on "Ignore Raycast" (the Fly power-up) meets no concrete
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), LayerMask.NameToLayer("Trigger"));
 		StandIn.RegisterScene("boot", buildBoot);
 		StandIn.RegisterScene("main", () => buildMain(typeof(GalveLix)));
 		StandIn.RegisterScene("teaser", () => buildMain(typeof(TeaserScenario)));
@@ -451,6 +453,9 @@ public static partial class Scenes
 		GameObject vehicle = new GameObject("Vehicle");
 		Go(vehicle, "Suspension");
 		Matrix matrix = C<Matrix>(Go(vehicle, "Matrix", typeof(Matrix)));
+		// the base under the matrix's floor, hit as a part (no Spare): an emptied build starts on it
+		Box(new GameObject("Base"), new Vector3(Matrix.XDimension, 1f, Matrix.ZDimension) * Workshop.CellSize, false, "VehicleParticle")
+			.transform.position = new Vector3(Matrix.XDimension, -1f, Matrix.ZDimension) * (Workshop.CellSize * 0.5f);
 		GameObject rig = new GameObject("CameraRig", typeof(MatrixMove));
 		rig.transform.position = new Vector3(Matrix.XDimension, Matrix.YDimension, Matrix.ZDimension) * (Workshop.CellSize * 0.5f);
 		GameObject cam = Go(rig, "Main Camera", typeof(Camera), typeof(MatrixRoll), typeof(MatrixZoom));

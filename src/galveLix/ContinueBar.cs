@@ -83,6 +83,7 @@ namespace galveLix
 			base.open (delay, data);
 
 			SettingManager.instance.isContinue = true;
+			_coinsButtonTransform.GetComponent<Button> ().interactable = SettingManager.instance.cups >= 15;
 
 			_seconds = 9;
 

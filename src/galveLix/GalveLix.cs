@@ -304,6 +304,8 @@ namespace galveLix
 
 			Console.warning("Assemble");
 			player.assemble();
+			mainMenu.finishBar.hide();
+			mainMenu.instrumentPanel.pauseButton.SetActive(true);
 		}
 
 		// Events.

@@ -84,6 +84,12 @@ namespace galveLix
 			get { return GalveLix.instance.mainMenu.marketPanel.descLine; }
 		}
 
+		// The market bar's workshop button edits the browsed vehicle: off while a gift is shown.
+		private WorkshopButton workshopButton
+		{
+			get { return (GalveLix.instance.mainMenu.marketPanel.menuBar as MarketMenuBar).workshopButton; }
+		}
+
 		public void init(string vehicle)
 		{
 			Console.trace("MarketController::init(): " + vehicle);
@@ -122,6 +128,7 @@ namespace galveLix
 
 			_itemsTransform.gameObject.SetActive(_state == STATE_VEHICLES);
 			_giftTransform.gameObject.SetActive(_state != STATE_VEHICLES);
+			workshopButton.interactable = _state == STATE_VEHICLES;
 
 			if (_state == STATE_VEHICLES)
 			{

@@ -138,7 +138,7 @@ namespace galveLix
 						_stageLanes.RemoveAt(0);
 					}
 					
-					GameObject bonusGameObject = obstacleManager.createBonus();
+					GameObject bonusGameObject = _stageLanes.Count > 0 ? obstacleManager.createBonus() : null;
 					if (bonusGameObject)
 					{
 						Vector3 position;

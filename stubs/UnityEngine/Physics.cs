@@ -1,6 +1,7 @@
 // Stand-in for Unity's 3D physics: Rigidbody (moved by its velocity each fixed step, gravity, impulses; no solver), Collider /
 // BoxCollider / SphereCollider as world axis-aligned boxes, OnTriggerEnter/OnTriggerExit when two boxes start or
-// stop overlapping (one side with a Rigidbody, at least one a trigger), Physics.Raycast/RaycastAll against those boxes.
+// stop overlapping (one side with a Rigidbody, at least one a trigger, their layers not set apart by
+// IgnoreLayerCollision), Physics.Raycast/RaycastAll against those boxes.
 using System;
 using System.Collections.Generic;
 
@@ -158,6 +159,8 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = -5;
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
+		// the project's layer collision matrix: pairs of layers that never meet
+		private static readonly bool[,] _ignoredLayers = new bool[32, 32];
 		private static readonly HashSet<long> _overlaps = new HashSet<long>();
 		private static readonly Dictionary<long, Collider[]> _pairs = new Dictionary<long, Collider[]>();
 
@@ -205,6 +208,11 @@ namespace UnityEngine
 			return hits.ToArray();
 		}
 
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			_ignoredLayers[layer1, layer2] = _ignoredLayers[layer2, layer1] = ignore;
+		}
+
 		// ---- the fixed step: move bodies, then report trigger overlaps that began or ended ---------
 		internal static void Step(float dt)
 		{
@@ -229,6 +237,7 @@ namespace UnityEngine
 					if (!a.isTrigger && !b.isTrigger) continue;
 					if (bodies[i] == null && bodies[j] == null) continue;
 					if (bodies[i] == bodies[j]) continue;
+					if (_ignoredLayers[a._gameObject.layer, b._gameObject.layer]) continue;
 					if (mins[i].x > maxs[j].x || mins[j].x > maxs[i].x || mins[i].y > maxs[j].y || mins[j].y > maxs[i].y
 						|| mins[i].z > maxs[j].z || mins[j].z > maxs[i].z) continue;
 					long key = PairKey(a, b);

@@ -65,14 +65,30 @@ public class MarketTests : MenusPlay
 		Assert.False(StoreKitDecorator.instance.isPurchaseInProgress);
 	}
 
+	// a paid store, of this test's making: a purchase answers ProcessPurchase with a Google Play receipt
+	class PaidStore : IStoreController
+	{
+		readonly IStoreController _store;
+		public PaidStore(IStoreController store) { _store = store; }
+		public ProductCollection products { get { return _store.products; } }
+		public void InitiatePurchase(string productId)
+		{
+			Product product = products.WithID(productId);
+			string payload = "{\\\"json\\\":\\\"{}\\\",\\\"signature\\\":\\\"TEST\\\"}";
+			typeof(Product).GetProperty("receipt").SetValue(product, "{\"Store\":\"GooglePlay\",\"TransactionID\":\"TEST.1\",\"Payload\":\"" + payload + "\"}");
+			object args = Activator.CreateInstance(typeof(PurchaseEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { product }, null);
+			Assert.Equal(PurchaseProcessingResult.Complete, StoreKitDecorator.instance.ProcessPurchase((PurchaseEventArgs)args));
+		}
+	}
+
 	[Fact]
 	public void paidPurchaseUnlocksVehicle()
 	{
 		main();
+		FieldInfo controller = typeof(StoreKitDecorator).GetField("_controller", BindingFlags.Instance | BindingFlags.NonPublic);
+		controller.SetValue(StoreKitDecorator.instance, new PaidStore((IStoreController)controller.GetValue(StoreKitDecorator.instance)));
 		openMarket(3);
-		UnityPurchasing.testPaid = true;
-		try { cmd("click BuyButton"); }
-		finally { UnityPurchasing.testPaid = false; }
+		cmd("click BuyButton");
 		cmd("run 1");
 		Assert.Contains("StartButton", cmd("screen"));
 		Assert.True(SettingManager.instance.isVehicleAvailable("BabyCar"));

@@ -1,4 +1,4 @@
-// The mends of issue 8 that touch the race, one test each that fails without its mend. The Continue bar is
+// The mends that touch the race, one test each that fails without its mend. The Continue bar is
 // RaceTests.continueBarLetsTheRaceGoOnFor15Cups and the new-record gate RaceTests.roadMarkersStartGateKmLapsAndRecordGate.
 using System;
 using System.Collections.Generic;
@@ -31,6 +31,32 @@ public class MendTests : RaceBase
 			seen = onRoad(obstacles).Contains("PowerUp");
 		}
 		Assert.Equal(carriesOne, seen);
+	}
+
+	// a concrete, water barrels, oil and a spare take the four lanes: a bonus rolled too is not made, and the
+	// element goes back to the pool once the car has passed it
+	[Fact]
+	public void roadElementWithEveryLaneTakenIsMadeAndCollected()
+	{
+		race();
+		for (int i = 0; i < 10 && player.speedScore <= 55f; i++) cmd("run 0.5"); // water barrels come above 55
+		SettingManager.instance.gameSessionOverall = 6; // spares after 5 races
+		ObstacleManager o = obstacles;
+		o.concreteProbability = o.reductionProbability = o.oilPuddleProbability = o.spareProbability = o.bonusProbability = 1f;
+		o.hasObstacleReduction = o.hasOilPuddle = o.hasSpare = o.hasBonus = false;
+		RoadManager road = GalveLix.instance.roadManager;
+		road.addItem(true);
+		RoadElement element = null;
+		foreach (RoadElement e in road.GetComponentsInChildren<RoadElement>())
+			if (element == null || e.transform.localPosition.z < element.transform.localPosition.z) element = e;
+		List<string> made = onRoad(obstacles);
+		foreach (string name in new[] { "ObstacleConcrete", "ObstacleReduction", "OilPuddle", "BonusSpare" }) Assert.Contains(name, made);
+		Assert.DoesNotContain("BonusGold", made);
+
+		// pooled, and a new element takes its place
+		int count = road.GetComponentsInChildren<RoadElement>().Length;
+		UnityEngine.Object.FindObjectOfType<ObjectCollector>().OnTriggerExit(element.GetComponent<Collider>());
+		Assert.Equal(count, road.GetComponentsInChildren<RoadElement>().Length);
 	}
 
 	[Fact]

@@ -248,7 +248,12 @@ public class RaceTests : RaceBase
 		PowerUp p = player.powerUp;
 		if (p is PowerUpAcceleration) Assert.True(player.speedThreshold > threshold + 0.4f);
 		if (p is PowerUpDeceleration) Assert.True(player.speedThreshold < threshold - 0.4f);
-		if (p is PowerUpFly) Assert.True(player.vehicle.localPosition.y > 2f);
+		if (p is PowerUpFly)
+		{
+			Assert.True(player.vehicle.localPosition.y > 2f);
+			crash();
+			Assert.NotEqual("crash", player.state);
+		}
 		if (p is PowerUpPassability)
 		{
 			ahead(oil(), 0f, 10f);
@@ -288,22 +293,28 @@ public class RaceTests : RaceBase
 		Assert.Equal("indefinite", player.state);
 	}
 
-	[Fact]
-	public void continueBarLetsTheRaceGoOnFor15Cups()
+	// with fewer than 15 cups the coins button is refused
+	[Theory]
+	[InlineData(20, true)]
+	[InlineData(5, false)]
+	public void continueBarLetsTheRaceGoOnFor15Cups(int cups, bool goesOn)
 	{
 		PlayerPrefs.SetInt("score_top", 100); // a record of 500 m
 		SettingManager.instance.init(1.2f);
-		SettingManager.instance.cups = 20;
+		SettingManager.instance.cups = cups;
 		race();
 		for (int i = 0; i < 40 && player.distance < 400f && player.state != "crash"; i++) cmd("run 0.5");
 		crash();
 		cmd("run 3.5");
 		Assert.Contains("ContinueLine", screen());
 		Assert.Contains("Continue the race?", screen());
-		cmd("click CoinsButton");
-		Assert.Equal(5, SettingManager.instance.cups);
+		Assert.Equal(goesOn, cmd("click CoinsButton") == "");
+		Assert.Equal(goesOn ? cups - 15 : cups, SettingManager.instance.cups);
+		if (!goesOn) return;
 		cmd("run 7"); // concretes explode after 1 s, the pieces fly together in 4 s
 		Assert.Equal("indefinite", player.state);
+		Assert.DoesNotContain("FinishMenuBar", screen());
+		Assert.True(GalveLix.instance.mainMenu.instrumentPanel.pauseButton.activeSelf);
 		Assert.False(player.isAutomatic);
 		float z = player.transform.position.z;
 		cmd("run 1");

@@ -40,6 +40,14 @@ public class WorkshopTests : Play
 	{
 		cmd("load main");
 		cmd("run 3");
+		// refused while the market shows a gift (here the free cups), taken when it browses the vehicles
+		MainMenu menu = GalveLix.instance.mainMenu;
+		menu.openPanel(menu.marketPanel, MarketController.STATE_CUPS);
+		cmd("run 3");
+		Assert.NotEqual("", cmd("click Buttons/WorkshopButton"));
+		Assert.Equal("main", SceneManager.GetActiveScene().name);
+		cmd("click BackButton");
+		cmd("run 1");
 		cmd("click MarketButton");
 		cmd("run 1");
 		Assert.Equal("", cmd("click Buttons/WorkshopButton"));
@@ -138,6 +146,11 @@ public class WorkshopTests : Play
 		Assert.Contains("CubePalette/ItemList/Red/Label: 26", screen);
 		Assert.Contains("SparePalette/ItemList/Wheel/Label: 8", screen);
 		Assert.Equal(0, parts(PlayerPrefs.GetString("workshop.Slot_1")));
+		// a tap on the base under the emptied build places the part in hand in the bottom layer
+		cmd("tap " + screenPoint(Workshop.getCellPosition(4, 0, 4) - Vector3.up * 0.25f));
+		cmd("run 0.1");
+		Assert.Equal(1, parts(PlayerPrefs.GetString("workshop.Slot_1")));
+		Assert.Equal(Workshop.getCellPosition(4, 0, 4), Workshop.instance.matrix.transform.FindChild("Black").localPosition);
 
 		// the default build is given free, the parts of the current one go back
 		cmd("click DefaultButton");

@@ -1,6 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): Initialize answers OnInitialized with the configured products; every
-// purchase answers OnPurchaseFailed (unpaid); RestoreTransactions answers false. Only tests may switch purchases to paid
-// (UnityPurchasing.testPaid). No store is contacted.
+// purchase answers OnPurchaseFailed (unpaid); RestoreTransactions answers false. No store is contacted.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -181,10 +180,6 @@ namespace UnityEngine.Purchasing
 
 	public abstract class UnityPurchasing
 	{
-		// ONLY test code sets this. false (the default): every purchase answers OnPurchaseFailed (unpaid).
-		// true: a purchase answers ProcessPurchase with a receipt.
-		public static bool testPaid;
-
 		// answers at once: OnInitialized with the configured products, or OnInitializeFailed when there are none
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
@@ -206,7 +201,6 @@ namespace UnityEngine.Purchasing
 		{
 			private readonly IStoreListener _listener;
 			private readonly ProductCollection _products;
-			private int _transactions;
 
 			public StoreController(IStoreListener listener, ProductCollection products) { _listener = listener; _products = products; }
 
@@ -220,17 +214,7 @@ namespace UnityEngine.Purchasing
 					_listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable);
 					return;
 				}
-				if (!testPaid)
-				{
-					_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-					return;
-				}
-				_transactions++;
-				string transaction = "TEST." + _transactions;
-				string json = "{\"orderId\":\"" + transaction + "\",\"productId\":\"" + product.definition.storeSpecificId + "\"}";
-				string payload = "{\"json\":" + Quote(json) + ",\"signature\":\"TEST\"}";
-				product.receipt = "{\"Store\":\"" + GooglePlay.Name + "\",\"TransactionID\":\"" + transaction + "\",\"Payload\":" + Quote(payload) + "}";
-				_listener.ProcessPurchase(new PurchaseEventArgs(product));
+				_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
 			}
 
 			public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
@@ -238,8 +222,6 @@ namespace UnityEngine.Purchasing
 			public void RestoreTransactions(Action<bool> callback) { callback(false); }
 
 			public void RegisterPurchaseDeferredListener(Action<Product> callback) { }
-
-			private static string Quote(string s) { return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\""; }
 		}
 	}
 }
