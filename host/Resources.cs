@@ -235,6 +235,7 @@ public static partial class Scenes
 			Obstacle(Go(subject, "ObstacleBarrier"), typeof(BarrierController), false, new Vector3(2f, 1.5f, 0.5f));
 			GameObject concrete = Obstacle(Go(subject, "ObstacleConcrete"), typeof(ConcreteController), false, new Vector3(2.5f, 1.5f, 1f));
 			concrete.transform.localPosition = new Vector3(side == "Left" ? -2f : 2f, 0f, -6f);
+			concrete.layer = LayerMask.NameToLayer("Trigger");
 		}
 		P("WeaponFlash", typeof(Light));
 		GameObject pit = P("Quests/PitStop", typeof(PitStopController), typeof(Rigidbody));

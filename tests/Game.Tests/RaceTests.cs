@@ -253,6 +253,13 @@ public class RaceTests : RaceBase
 			Assert.True(player.vehicle.localPosition.y > 2f);
 			crash();
 			Assert.NotEqual("crash", player.state);
+			// a subject group's concrete lies ahead in the car's lane
+			obstacles.subjectDatameControlProbability = 1f;
+			Transform subject = obstacles.createSubject().transform;
+			Vector3 concrete = subject.FindChild("ObstacleConcrete").localPosition;
+			ahead(subject.gameObject, player.transform.position.x - concrete.x, 8f + concrete.z);
+			cmd("run 0.5");
+			Assert.NotEqual("crash", player.state);
 		}
 		if (p is PowerUpPassability)
 		{
