@@ -447,7 +447,7 @@ public static partial class Scenes
 	// ---- Workshop --------------------------------------------------------------------------------------------
 	static void buildWorkshop()
 	{
-		// the build sits at the world's origin (its saved positions are world positions, loaded as local ones);
+		// the build sits at the world's origin, over its base;
 		// the camera orbits its centre on a rig (MatrixMove), looking down at the build's floor, so that a tap
 		// at the screen's centre lands on it
 		GameObject vehicle = new GameObject("Vehicle");

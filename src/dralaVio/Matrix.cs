@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 using branoren;
 
 namespace dralaVio
@@ -100,6 +101,7 @@ namespace dralaVio
                     data.reset();
                     ObjectPool.poolInstance(data.transform.gameObject);
                     _particleDataList.Remove(data);
+                    if (data == _particleLast) _particleLast = null;
                     break;
                 }
             }
@@ -118,6 +120,7 @@ namespace dralaVio
                 ObjectPool.poolInstance(data.transform.gameObject);
             }
             _particleDataList.Clear();
+            _particleLast = null;
         }
         /// <summary>
         /// Gets the clamped index by position.
@@ -187,6 +190,8 @@ namespace dralaVio
         {
             Transform tAvatar = transform.FindChild("Avatar");
             Transform tSuspension = transform.parent.FindChild("Suspension");
+            _avatarTransforms = tAvatar != null ? tAvatar.Cast<Transform>().ToArray() : new Transform[0];
+            _wheelTransforms = tSuspension != null ? tSuspension.Cast<Transform>().ToArray() : new Transform[0];
         }
         public void Start()
         {
@@ -334,7 +339,7 @@ namespace dralaVio
         {
             get
             {
-                return this._transform.position;
+                return this._transform.localPosition;
             }
         }
         public Quaternion rotation

@@ -73,7 +73,7 @@ namespace dralaVio
                     if (touch.phase == TouchPhase.Began)
                     {
                         _touchObject = null;
-                        if (!EventSystem.current.IsPointerOverGameObject())
+                        if (!EventSystem.current.IsPointerOverGameObject(touch.fingerId))
                         {
                             RaycastHit hit;
                             if (raycast(touch.position, out hit))
@@ -85,7 +85,7 @@ namespace dralaVio
                     }
                     if (touch.phase == TouchPhase.Ended)
                     {
-                        if (!EventSystem.current.IsPointerOverGameObject())
+                        if (!EventSystem.current.IsPointerOverGameObject(touch.fingerId))
                         {
                             RaycastHit hit;
                             if (raycast(touch.position, out hit))

@@ -35,14 +35,13 @@ public class PaparazzoController : MonoBehaviour
 
         gameObject.SetActive(true);
         _screenShotData.vehicleName = label;
+        Transform shareMenuTransform = _cameraCurrent.transform.FindChild("ShareMenu");
+        Transform barTransform = shareMenuTransform.FindChild("Bar");
+        Text labelText = barTransform.FindChild("Text").GetComponent<Text>();
+        labelText.text = label;
+        _cameraCurrent.backgroundColor = color;
 
         if (delay == 0){
-            Transform shareMenuTransform = _cameraCurrent.transform.FindChild("ShareMenu");
-            Transform barTransform = shareMenuTransform.FindChild("Bar");
-            Text labelText = barTransform.FindChild("Text").GetComponent<Text>();
-            labelText.text = label;
-            _cameraCurrent.backgroundColor = color;
-
             makePicture();
         }
         else {        

@@ -25,7 +25,7 @@ namespace dralaVio
 		/// </summary>
 		public WorkshopMenu menu;
 		/// <summary>
-		/// The grid the vehicle is built in. Keep it unrotated and unscaled: Matrix saves world positions and loads them as local ones.
+		/// The grid the vehicle is built in. Keep it unrotated and unscaled: touchObject finds cells from world positions.
 		/// </summary>
 		public Matrix matrix;
 

@@ -48,6 +48,7 @@ namespace UnityEngine
 		{
 			Engine.Reset();
 			OpenedUrls.Clear();
+			EventSystems.EventSystem.pointerOverUI = false;
 		}
 
 		public static void SetAxis(string name, float value) { Input._axes[name] = value; }

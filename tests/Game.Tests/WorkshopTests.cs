@@ -4,6 +4,7 @@ using System.IO;
 using dralaVio;
 using galveLix;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -128,6 +129,55 @@ public class WorkshopTests : Play
 	}
 
 	[Fact]
+	public void partTakenOffIsNotUndoneAgainAndFingerOnTheMenuTouchesNoPart()
+	{
+		openWorkshop();
+		cmd("tap 640 360");
+		cmd("run 0.1");
+		string black = screenPoint(Workshop.instance.matrix.transform.FindChild("Black").position + Vector3.up * 0.22f);
+		cmd("toggle Remove");
+		cmd("tap " + black);
+		cmd("run 0.1");
+		string screen = cmd("screen");
+		Assert.Contains("CubePalette/ItemList/Black/Label: 8", screen);
+		Workshop.instance.removeItemLast();
+		cmd("frame");
+		Assert.Equal(screen, cmd("screen"));
+
+		// on a phone: a finger on the menu over the build touches no part; off the menu it takes the part off
+		cmd("toggle Black");
+		cmd("platform Android");
+		EventSystem.pointerOverUI = true;
+		cmd("touch 640 360");
+		cmd("untouch");
+		cmd("run 0.1");
+		Assert.Contains("CubePalette/ItemList/Black/Label: 8", cmd("screen"));
+		EventSystem.pointerOverUI = false;
+		cmd("touch 640 360");
+		cmd("untouch");
+		cmd("run 0.1");
+		Assert.Contains("CubePalette/ItemList/Black/Label: 7", cmd("screen"));
+	}
+
+	[Fact]
+	public void buildSavedAwayFromTheOriginLoadsWhereItStoodAndIsWeighed()
+	{
+		openWorkshop();
+		Matrix matrix = Workshop.instance.matrix;
+		Assert.Equal(matrix.count * 0.4f, matrix.weight, 3);
+		Vector3 red = matrix.transform.FindChild("Red").localPosition;
+		matrix.transform.position = new Vector3(3f, 0f, 0f);
+		cmd("toggle Remove");
+		cmd("tap " + screenPoint(matrix.transform.TransformPoint(Workshop.getCellPosition(4, 1, 4) + Vector3.up * 0.22f)));
+		cmd("run 0.1");
+
+		restart();
+		openWorkshop();
+		Assert.Null(Workshop.instance.matrix.transform.FindChild("FormulaOneAvatar"));
+		Assert.Equal(red, Workshop.instance.matrix.transform.FindChild("Red").localPosition);
+	}
+
+	[Fact]
 	public void resetAfterConfirmationEmptiesTheBuildAndDefaultBringsItBack()
 	{
 		openWorkshop();
@@ -146,6 +196,10 @@ public class WorkshopTests : Play
 		Assert.Contains("CubePalette/ItemList/Red/Label: 26", screen);
 		Assert.Contains("SparePalette/ItemList/Wheel/Label: 8", screen);
 		Assert.Equal(0, parts(PlayerPrefs.GetString("workshop.Slot_1")));
+		// an overlap after the reset has no part of its own to undo
+		Workshop.instance.removeItemLast();
+		cmd("frame");
+		Assert.Equal(screen, cmd("screen"));
 		// a tap on the base under the emptied build places the part in hand in the bottom layer
 		cmd("tap " + screenPoint(Workshop.getCellPosition(4, 0, 4) - Vector3.up * 0.25f));
 		cmd("run 0.1");
@@ -176,6 +230,13 @@ public class WorkshopTests : Play
 
 		cmd("click SharePanel/OkButton");
 		Assert.DoesNotContain("SharePanel", cmd("screen"));
+
+		// a picture taken later carries the label and colour it was asked for
+		dralaVio.PaparazzoController paparazzo = Workshop.instance.menu.transform.FindChild("SharePanel").GetComponent<dralaVio.SharePanel>().paparazzo;
+		paparazzo.activate(0.5f, "Racer", Color.red);
+		cmd("run 2");
+		Assert.Equal("Racer", paparazzo.transform.FindChild("ShareMenu/Bar/Text").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(Color.red, paparazzo.GetComponent<Camera>().backgroundColor);
 	}
 
 	[Fact]

@@ -39,8 +39,9 @@ namespace UnityEngine.EventSystems
 		private void OnEnable() { _current = this; }
 		private void OnDisable() { if (_current == this) _current = null; }
 
-		public bool IsPointerOverGameObject() { return pointerOverUI; }
-		public bool IsPointerOverGameObject(int pointerId) { return pointerOverUI; }
+		// without an id the mouse (-1) is asked for, which is over nothing while fingers touch: a touch is asked for by its fingerId
+		public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
+		public bool IsPointerOverGameObject(int pointerId) { return pointerOverUI && (pointerId != -1 || Input.touchCount == 0); }
 	}
 
 	public class BaseEventData
