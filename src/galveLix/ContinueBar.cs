@@ -32,17 +32,18 @@ namespace galveLix
 			}
 
 			close ();
-			
-			AnalyticsDecorator.instance.startAds ();
 		}
 		
 		private void onAdsDelayComplete (CustomEvent customEvent) {
+			_adDelayTimer = null;
 			Console.trace ("AdsDecorator.instance.isAvailable = " + AdsSonicDecorator.instance.isAvailable);
 			
 			if (AdsSonicDecorator.instance.isAvailable) {
 				AnalyticsDecorator.instance.startAds ();
 				AdsSonicDecorator.instance.onCompleteEvent += onAdsComplete;
 				AdsSonicDecorator.instance.show ();
+			} else {
+				onAdsComplete (false);
 			}
 		}
 		

@@ -55,12 +55,15 @@ namespace galveLix
 		}
 		
 		private void onAdsDelayComplete (CustomEvent customEvent) {
+			_adDelayTimer = null;
 			Console.trace ("AdsDecorator.instance.isAvailable = " + AdsSonicDecorator.instance.isAvailable);
 			
 			if (AdsSonicDecorator.instance.isAvailable) {
 				AnalyticsDecorator.instance.startAds ();
 				AdsSonicDecorator.instance.onCompleteEvent += onAdsComplete;
 				AdsSonicDecorator.instance.show ();
+			} else {
+				onAdsComplete (false);
 			}
 		}
 		

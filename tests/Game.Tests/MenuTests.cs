@@ -90,6 +90,32 @@ public class MenuTests : MenusPlay
 		Assert.Contains("StateEarned/AmountText: 15", screen);
 	}
 
+	// no video ready: the sound and the offer come back, and a second press plays the video once one is ready
+	[Fact]
+	public void earnCupsOfferComesBackWhenNoVideoIsReady()
+	{
+		FieldInfo ready = typeof(RewardedVideo.RewardedVideoAgent).GetField("_available", BindingFlags.Static | BindingFlags.NonPublic);
+		cmd("load boot");
+		cmd("run 4");
+		cmd("type games 6");
+		race();
+		cmd("click FreeCupsLine/ContentLayout/StateReady/YesButton");
+		cmd("run 3");
+		int cups = SettingManager.instance.cups;
+		UnityEngine.Random.InitState(1);
+		cmd("click BackButton");
+		cmd("run 1");
+		ready.SetValue(null, false);
+		cmd("click EarnCupstLine/ContentLayout/StateEarn/YesButton");
+		cmd("run 2");
+		Assert.NotSame(GalveLix.instance.mainMenu.settingsPanel.silence, UnityEngine.Audio.AudioMixerSnapshot.current);
+		Assert.Contains("Watch a video to earn cups", cmd("screen"));
+		ready.SetValue(null, true);
+		cmd("click EarnCupstLine/ContentLayout/StateEarn/YesButton");
+		cmd("run 2");
+		Assert.Equal(cups + 15, SettingManager.instance.cups);
+	}
+
 	[Fact]
 	public void rateUsOpensStoreOnce()
 	{

@@ -328,6 +328,27 @@ public class RaceTests : RaceBase
 		Assert.True(player.transform.position.z < z - 20f);
 	}
 
+	// the ad button: with a video the race goes on; without one (the ad service not started) the finish bar stays;
+	// either way the sound comes back
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void continueBarAdsButtonContinuesByVideoOnly(bool video)
+	{
+		PlayerPrefs.SetInt("score_top", 100);
+		SettingManager.instance.init(1.2f);
+		if (video) { cmd("load boot"); cmd("run 4"); }
+		race();
+		for (int i = 0; i < 40 && player.distance < 400f && player.state != "crash"; i++) cmd("run 0.5");
+		crash();
+		cmd("run 3.5");
+		Assert.Equal("", cmd("click AdsButton"));
+		cmd("run 7");
+		Assert.Equal(video ? "indefinite" : "crash", player.state);
+		Assert.Equal(!video, screen().Contains("FinishMenuBar"));
+		Assert.NotSame(GalveLix.instance.mainMenu.settingsPanel.silence, UnityEngine.Audio.AudioMixerSnapshot.current);
+	}
+
 	[Fact]
 	public void pauseByTapEscapeAndBackground()
 	{
