@@ -40,7 +40,9 @@ namespace galveLix
 		        ObjectPool.poolInstance(_light.gameObject);
 		    }
 
-			_ambientIntensity = RenderSettings.ambientIntensity;
+			if (_light == null) {
+				_ambientIntensity = RenderSettings.ambientIntensity;
+			}
 			RenderSettings.ambientIntensity = 0.85f;
 
 			GameObject go = ObjectPool.getInstance("WeaponFlash", true);
@@ -134,6 +136,7 @@ namespace galveLix
 		        if (_light.intensity <= 0.05f)
 		        {
 		            ObjectPool.poolInstance(_light.gameObject);
+		            RenderSettings.ambientIntensity = _ambientIntensity;
 		            enabled = _vehicle != null;
 		            _light = null;
 		        }

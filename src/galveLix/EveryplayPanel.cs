@@ -52,7 +52,7 @@ namespace galveLix
 
       faceCamPermissionGranted = granted;
 
-      if (startFaceCamWhenPermissionGranted)
+      if (granted && startFaceCamWhenPermissionGranted)
       {
         Everyplay.FaceCamStartSession();
         if (Everyplay.FaceCamIsSessionRunning()) startFaceCamWhenPermissionGranted = false;

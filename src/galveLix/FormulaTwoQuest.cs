@@ -7,7 +7,7 @@ namespace galveLix
 {
 	public class FormulaTwoQuest : Quest
 	{
-		private const float pitStopProbability = 1.25f;
+		private const float pitStopProbability = 0.25f;
 
 		/// <summary>
 		/// Pools two pit stops only when none exist yet, so more quests do not pool again.

@@ -85,7 +85,7 @@ namespace galveLix
 				if (_isBoostActive == true) {
 					_boostWave += 6 * Time.deltaTime;
 					var value = Mathf.Sin (_boostWave);
-					_boostImageActive.color = new Color (1, 1, 1, 1);
+					_boostImageActive.color = new Color (1, 1, 1, value);
 				}
 				else {
 					_boostImageActive.color = new Color (1, 1, 1, 0);

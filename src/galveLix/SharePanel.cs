@@ -62,6 +62,7 @@ namespace galveLix {
 			else {
 
 				// delay adds some non sequential motion
+				_cameraCurrent = camera;
 				_delay = delay + Random.value * 1.25f;
 				_counter = 0;
 			}
@@ -113,7 +114,8 @@ namespace galveLix {
 
 				if(_counter > _delay) {
 
-					chooseCamera();				
+					if(_cameraCurrent == null)
+						chooseCamera();				
 					makePicture();				
 					_counter = -1;
 				}
@@ -598,6 +600,7 @@ namespace galveLix {
 			_lerpMovementDirection = -512;
 			_lerpMovementIncrement = 2.5f;
 			_lerpScaleIncrement = 3;
+			_lerpScale = 0;
 			_isOpened = false;
 			
 			_fromPosition = transform.localPosition;
@@ -669,6 +672,7 @@ namespace galveLix {
 
 				if(_lerpMovement == 1) {
 					gameObject.SetActive(false);
+					pos = _fromPosition;
 				}
 				
 				transform.localPosition = pos;

@@ -12,8 +12,11 @@ namespace galveLix
         public void activate()
         {
             Console.trace("SlowMotionController::activate()");
-            _timeScale = Time.timeScale;
-            _fixedTimeScale = Time.fixedDeltaTime;
+            if (_lerp == -1)
+            {
+                _timeScale = Time.timeScale;
+                _fixedTimeScale = Time.fixedDeltaTime;
+            }
             _lerp = 0;
         }
 

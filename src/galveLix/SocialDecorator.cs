@@ -135,8 +135,8 @@ namespace galveLix {
             int index = -1;
             for (var i = 0; i < _tripLeaderboardList.Count; i++) {
                 IScore score = _tripLeaderboardList[i];
-                if (score.value < lastDistance && score.value < minDistance) {
-                    minDistance = score.value;
+                if (score.value < lastDistance && lastDistance - score.value < minDistance) {
+                    minDistance = lastDistance - score.value;
                     index = i;
                 }
             }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using galveLix;
 using Xunit;
 
@@ -79,6 +80,70 @@ public class MendTests : RaceBase
 		ahead(pit, 0f, 10f);
 		cmd("run 0.6");
 		Assert.Contains("1/25", quest.getDesciption());
+
+		// not every stage gets one
+		List<GameObject> drawn = new List<GameObject>();
+		for (int i = 0; i < 12; i++) drawn.Add(quest.getRoadObject(null));
+		Assert.Contains(null, drawn);
+	}
+
+	[Fact]
+	public void slowMotionAskedAgainEndsAtFullSpeed()
+	{
+		race();
+		crash(); // a first run is a new record: slow motion
+		Assert.True(Time.timeScale < 1f);
+		GalveLix.instance.slowMotion.activate();
+		cmd("run 8");
+		Assert.InRange(Time.timeScale, 1f, 1.02f); // the curve ends at 1.01
+	}
+
+	// a signed-in player with three friends on the distance board, at 300, 500 and 700 m
+	class Friends : ISocialPlatform, ILocalUser, ILeaderboard
+	{
+		class Friend : IUserProfile, IScore
+		{
+			public string userName { get; set; }
+			public string id { get { return userName; } }
+			public string userID { get { return userName; } }
+			public long value { get; set; }
+		}
+
+		readonly Friend[] _friends = { new Friend { userName = "Ann", value = 60 }, new Friend { userName = "Bob", value = 100 }, new Friend { userName = "Cid", value = 140 } };
+		public ILocalUser localUser { get { return this; } }
+		public void ReportScore(long score, string board, Action<bool> callback) { callback(true); }
+		public ILeaderboard CreateLeaderboard() { return this; }
+		public void ShowLeaderboardUI() { }
+		public string userName { get { return "Me"; } }
+		public string id { get; set; }
+		public void Authenticate(Action<bool> callback) { callback(true); }
+		public void LoadFriends(Action<bool> callback) { callback(true); }
+		public IUserProfile[] friends { get { return _friends; } }
+		public bool authenticated { get { return true; } }
+		public void SetUserFilter(string[] userIDs) { }
+		public void LoadScores(Action<bool> callback) { callback(true); }
+		public IScore[] scores { get { return _friends; } }
+	}
+
+	[Fact]
+	public void roadMarksEachFriendItPasses()
+	{
+		ISocialPlatform before = Social.Active;
+		try
+		{
+			race();
+			cmd("platform Android");
+			Social.Active = new Friends();
+			SocialDecorator.instance.loadFriends();
+			HashSet<string> seen = new HashSet<string>();
+			for (int i = 0; i < 20; i++)
+			{
+				cmd("run 1");
+				foreach (string line in screen().Split('\n')) seen.Add(line.Trim());
+			}
+			foreach (string name in new[] { "Ann", "Bob", "Cid" }) Assert.Contains("RoadElement_record/Canvas/Text: " + name, seen);
+		}
+		finally { Social.Active = before; }
 	}
 
 	[Fact]
