@@ -32,6 +32,8 @@ namespace galveLix
 			}
 
 			close ();
+			
+			AnalyticsDecorator.instance.startAds ();
 		}
 		
 		private void onAdsDelayComplete (CustomEvent customEvent) {
