@@ -22,7 +22,7 @@ namespace galveLix
         
         public void OnEnable()
         {
-            if (UnityEngine.Random.value < 1.35f) {
+            if (UnityEngine.Random.value < 0.35f) {
                  PlayerController player = GalveLix.instance.player;
                 _playerTransform = player.transform;
                 _animationTime = 0f;
@@ -57,6 +57,7 @@ namespace galveLix
             if (_playerTransform != null)
             {
                 transform.LookAt(_playerTransform);
+                _animationTime += Time.deltaTime;
                 if (_animationTime > 2.5f) {
                     _playerTransform = null;
                     _animationTime = 0f;

@@ -247,6 +247,7 @@ namespace galveLix
             _colliderTransform.gameObject.SetActive(true);
             _solidTransform.gameObject.SetActive(true);
             _speedThreshold = 28f * _vehicle.controllability;
+            engineLoop.volume = 1f;
             state = STATE_INDEFINITE;
             // Must come after the state reset, because turning physics back on starts the engine
             // loop and re-enables the Update logic.
@@ -318,11 +319,10 @@ namespace galveLix
             get { return _isInvulnerable; }
             set {
                 _isInvulnerable = value;
-                Transform shortCollider = transform.FindChild("Collider");
-                // Invulnerability moves only the short collider onto the Ignore Raycast layer.
-                // Otherwise the short collider goes to Trigger.
-                if (value) { shortCollider.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast"); }
-                else { shortCollider.gameObject.layer = LayerMask.NameToLayer("Trigger"); }
+                // Invulnerability moves the active collider onto the Ignore Raycast layer.
+                // Otherwise the active collider goes to Trigger.
+                if (value) { _colliderTransform.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast"); }
+                else { _colliderTransform.gameObject.layer = LayerMask.NameToLayer("Trigger"); }
             }
         }
 

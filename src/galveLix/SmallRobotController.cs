@@ -24,6 +24,18 @@ namespace galveLix
 
 			// Get and save all parts of vehicle
 			bodyTransform = transform.FindChild( "Body" );
+			trackBackTransform = transform.FindChild( "TrackBack" );
+			wheelTransforms = new Transform[trackBackTransform.childCount];
+
+			int i = 0;
+			foreach( Transform item in trackBackTransform )
+			{
+				wheelTransforms[i] = item.transform;
+				i = i + 1;
+			}
+
+			trackBackRenderer = trackBackTransform.GetComponent<Renderer>();
+			_trackBackMaterial = trackBackRenderer.material;
 			wheels = new Transform[0];
 		}
 

@@ -47,7 +47,7 @@ namespace galveLix
 
 			if( _wheelTurnFactor > 0f )
 			{
-				directionBasedRotation = Quaternion.LookRotation( -( direction + _wheelDirection * 0.25f ).normalized * _wheelTurnFactor );
+				directionBasedRotation = Quaternion.Lerp( directionBasedRotation, Quaternion.LookRotation( -( direction + _wheelDirection * 0.25f ).normalized ), _wheelTurnFactor );
 			}
 
 			wheelBackLeft.localRotation = wheelY;

@@ -39,7 +39,7 @@ namespace galveLix
         public void reset()
         {
             _transform.localPosition = _originalPosition;
-            _transform.localRotation = Quaternion.identity;
+            _transform.localRotation = _originalRotation;
             _transform.localScale = Vector3.one;
 
             meshRenderer.enabled = true;

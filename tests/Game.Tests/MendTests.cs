@@ -114,4 +114,85 @@ public class MendTests : RaceBase
 		Assert.DoesNotContain("[Exception]", log.ToString());
 		Assert.True(player.distance > 30f);
 	}
+
+	// invulnerable (as the Fly power-up makes it), a car passes a concrete on either collider: the long one of a long vehicle too
+	[Theory]
+	[InlineData("FormulaOne")]
+	[InlineData("Bus")]
+	public void invulnerableCarPassesAConcrete(string vehicle)
+	{
+		race(vehicle);
+		player.isInvulnerable = true;
+		crash();
+		Assert.NotEqual("crash", player.state);
+		player.isInvulnerable = false;
+		crash();
+		Assert.Equal("crash", player.state);
+	}
+
+	// a small robot (no market vehicle has one yet) on the road: its track wheels turn
+	[Fact]
+	public void smallRobotDrivesOnItsTrack()
+	{
+		race();
+		GameObject robot = new GameObject("SmallRobot");
+		robot.SetActive(false);
+		foreach (string part in new[] { "Body", "TrackBack", "TrackBack/Wheel_1", "TrackBack/Wheel_2", "StateRoad" })
+		{
+			string[] path = part.Split('/');
+			Transform parent = path.Length > 1 ? robot.transform.FindChild(path[0]) : robot.transform;
+			new GameObject(path[path.Length - 1]).transform.SetParent(parent, false);
+		}
+		robot.transform.FindChild("TrackBack").gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+		robot.transform.FindChild("StateRoad").gameObject.AddComponent<ParticleSystem>();
+		robot.AddComponent<SmallRobotController>();
+		robot.SetActive(true);
+		player.vehicle = robot.transform;
+		cmd("run 1");
+		Assert.NotEqual(Quaternion.identity, robot.transform.FindChild("TrackBack/Wheel_1").localRotation);
+		Assert.True(player.distance > 10f);
+	}
+
+	// the race goes on after a crash: the car's pieces fly together into their own pose, a turned one too
+	[Fact]
+	public void continuedRaceReassemblesTheCarInItsOwnPose()
+	{
+		Transform body = Resources.Load<GameObject>("Vehicles/FormulaOneRigid").transform.FindChild("Body");
+		Quaternion turned = Quaternion.AngleAxis(30f, Vector3.up);
+		body.localRotation = turned;
+		try
+		{
+			race();
+			crash();
+			cmd("run 3.5");
+			GalveLix.instance.continueRace(); // the Continue bar's buttons
+			cmd("run 7");
+			Assert.Equal("indefinite", player.state);
+			Assert.InRange(Quaternion.Angle(turned, player.vehicleRigid.FindChild("Body").localRotation), 0f, 0.1f);
+		}
+		finally { body.localRotation = Quaternion.identity; }
+	}
+
+	// pedestrians by the road: some watch the car as they appear, and after 2.5 s they too hop and walk
+	[Fact]
+	public void pedestriansWatchTheCarAWhileThenHop()
+	{
+		race();
+		List<Transform> avatars = new List<Transform>();
+		for (int i = 0; i < 10; i++)
+		{
+			GameObject pedestrian = new GameObject("Pedestrian");
+			pedestrian.SetActive(false);
+			GameObject avatar = new GameObject("Avatar");
+			avatar.transform.SetParent(pedestrian.transform, false);
+			pedestrian.AddComponent<PedestrianController>();
+			pedestrian.SetActive(true);
+			avatars.Add(avatar.transform);
+		}
+		cmd("run 0.5");
+		int hopping = avatars.FindAll(a => a.localPosition != Vector3.zero).Count;
+		Assert.InRange(hopping, 1, 9);
+		cmd("run 2.5");
+		Assert.All(avatars, a => Assert.NotEqual(Vector3.zero, a.localPosition));
+	}
 }
