@@ -82,29 +82,8 @@ public class MenuTests : MenusPlay
 		cmd("click BackButton");
 		cmd("run 1");
 		Assert.Contains("Watch a video to earn cups", cmd("screen"));
-		cmd("click EarnCupstLine/ContentLayout/StateEarn/YesButton");
-		cmd("run 2");
-		Assert.Equal(cups + 15, SettingManager.instance.cups);
-		string screen = cmd("screen");
-		Assert.Contains("StateEarned/Text: Cups earned!", screen);
-		Assert.Contains("StateEarned/AmountText: 15", screen);
-	}
-
-	// no video ready: the sound and the offer come back, and a second press plays the video once one is ready
-	[Fact]
-	public void earnCupsOfferComesBackWhenNoVideoIsReady()
-	{
+		// no video ready: the sound and the offer come back, and the next press plays one
 		FieldInfo ready = typeof(RewardedVideo.RewardedVideoAgent).GetField("_available", BindingFlags.Static | BindingFlags.NonPublic);
-		cmd("load boot");
-		cmd("run 4");
-		cmd("type games 6");
-		race();
-		cmd("click FreeCupsLine/ContentLayout/StateReady/YesButton");
-		cmd("run 3");
-		int cups = SettingManager.instance.cups;
-		UnityEngine.Random.InitState(1);
-		cmd("click BackButton");
-		cmd("run 1");
 		ready.SetValue(null, false);
 		cmd("click EarnCupstLine/ContentLayout/StateEarn/YesButton");
 		cmd("run 2");
@@ -114,6 +93,9 @@ public class MenuTests : MenusPlay
 		cmd("click EarnCupstLine/ContentLayout/StateEarn/YesButton");
 		cmd("run 2");
 		Assert.Equal(cups + 15, SettingManager.instance.cups);
+		string screen = cmd("screen");
+		Assert.Contains("StateEarned/Text: Cups earned!", screen);
+		Assert.Contains("StateEarned/AmountText: 15", screen);
 	}
 
 	[Fact]
