@@ -144,7 +144,7 @@ public class WorkshopTests : Play
 		cmd("frame");
 		Assert.Equal(screen, cmd("screen"));
 
-		// on a phone: a finger on the menu over the build touches no part; off the menu it takes the part off
+		// on a phone: a finger on the menu over the build places no part; off the menu it places one
 		cmd("toggle Black");
 		cmd("platform Android");
 		EventSystem.pointerOverUI = true;
