@@ -1,4 +1,4 @@
-// Rules of the author's library (branoren) the jobs rest on: ObjectPool, Timer, event dispatch, ScreenOverlay fades.
+// Rules of the author's library (branoren) that the game rests on: ObjectPool, Timer, event dispatch, ScreenOverlay fades.
 using System;
 using System.Collections.Generic;
 using branoren;
@@ -47,7 +47,7 @@ public class LibraryTests : Play
 		Assert.Same(go, ObjectPool.getInstance(name, true));
 
 		// any object is taken back under its name, without "(Clone)"
-		GameObject clone = (GameObject)UnityEngine.Object.Instantiate(go);
+		GameObject clone = UnityEngine.Object.Instantiate(go);
 		ObjectPool.poolInstance(clone);
 		Assert.Equal(name, clone.name);
 		Assert.Same(clone, ObjectPool.getInstance(name, true));

@@ -108,7 +108,7 @@ public class MarketTests : MenusPlay
 		cmd("click WinVehicleLine/ContentLayout/StateReady/YesButton");
 		cmd("run 3");
 		MarketController market = GalveLix.instance.market;
-		Assert.Equal(1, market.state);
+		Assert.Equal(MarketController.STATE_WIN_VEHICLE, market.state);
 		string won = ((MarketGiftRenderer)market.selectedItem).giftName;
 		Assert.True(SettingManager.instance.isVehicleAvailable(won));
 		Assert.Equal(20, SettingManager.instance.cups);
@@ -126,7 +126,7 @@ public class MarketTests : MenusPlay
 		Assert.Contains("Your free gift is ready!", cmd("screen"));
 		cmd("click FreeCupsLine/ContentLayout/StateReady/YesButton");
 		cmd("run 3");
-		Assert.Equal(2, GalveLix.instance.market.state);
+		Assert.Equal(MarketController.STATE_CUPS, GalveLix.instance.market.state);
 		int cups = SettingManager.instance.cups;
 		Assert.InRange(cups, 100, 130);
 		Assert.Contains("DescriptionLine/ButtonLabel/Text: +" + cups, cmd("screen"));
@@ -145,7 +145,7 @@ public class MarketTests : MenusPlay
 		SettingManager.instance.cups = cups;
 		if (ownAll)
 			foreach (string v in StoreKitVehicles()) SettingManager.instance.addVehicle(v);
-		GalveLix.instance.mainMenu.openPanel(GalveLix.instance.mainMenu.marketPanel, 1);
+		GalveLix.instance.mainMenu.openPanel(GalveLix.instance.mainMenu.marketPanel, MarketController.STATE_WIN_VEHICLE);
 		cmd("run 3");
 		Assert.Equal(state, GalveLix.instance.market.state);
 		Assert.Equal(cups - 100 * state, SettingManager.instance.cups);

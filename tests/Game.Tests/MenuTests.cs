@@ -211,7 +211,7 @@ public class MenuTests : MenusPlay
 		string screen = cmd("screen");
 		Assert.Contains("SharePreview", screen);
 		Assert.Contains("SharePreview/ContentLayout/Icon_1/DescText: NEW RECORD", screen);
-		// the frame the shot lands, the finish bar's share button shows the platform's icon and pulses (issue 8)
+		// the frame the shot lands, the finish bar's share button shows the platform's icon and pulses
 		GameObject bar = find("MainMenu/FinishMenuBar");
 		for (int i = 0; i < 500 && !bar.activeSelf; i++) cmd("frame");
 		Transform share = bar.transform.FindChild("ContentLayout/Buttons/ShareButton");
@@ -377,7 +377,7 @@ public class MenuTests : MenusPlay
 		Assert.Empty(consoleLines());
 	}
 
-	// the console's help names the commands as they are typed (issue 8)
+	// the console's help names the commands as they are typed
 	[Fact]
 	public void consoleHelpListsCommands()
 	{

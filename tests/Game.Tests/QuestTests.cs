@@ -39,7 +39,7 @@ public class QuestTests : Play
 		Assert.Contains(other.name, Shared.Split(' '));
 		Assert.Equal(other.name, other.GetType().Name);
 
-		// a vehicle quest at a draw of 0.35 or more: a shared one instead (below 0.35: MendTests)
+		// a vehicle quest at a draw of 0.35 or more: a shared one instead (below 0.35: RaceDetailTests.formulaTwoQuestIsMadeAndPlacesItsPitStop)
 		for (int seed = 0; ; seed++)
 		{
 			UnityEngine.Random.InitState(seed);

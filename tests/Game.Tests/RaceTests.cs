@@ -1,11 +1,11 @@
-// Jobs 2-17 of jobs-list.md: the race of scene "main", driven as a player drives it.
+// The race of scene "main", driven as a player drives it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using galveLix;
 using Xunit;
 
-// the race helpers RaceTests and MendTests share
+// the race helpers RaceTests and RaceDetailTests share
 public abstract class RaceBase : Play
 {
 	protected static PlayerController player { get { return GalveLix.instance.player; } }

@@ -1,4 +1,4 @@
-// Jobs 47-48: the teaser scenario and the test scene.
+// The teaser scenario and the test scene.
 using System;
 using System.IO;
 using galveLix;

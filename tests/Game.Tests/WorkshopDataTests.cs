@@ -137,7 +137,7 @@ public class WorkshopDataTests : Play
 		SlotManager.instance.slotBlueprint = blueprint(part("Blue", Spare.ItemType.Cube, 3, 1, 2), part("Wheel", Spare.ItemType.Suspension, 2, 1, 2));
 		SlotManager.instance.flush();
 
-		GameObject car = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Vehicles/Slot_1"));
+		GameObject car = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Vehicles/Slot_1"));
 		car.GetComponent<SlotVehicleController>().marketState(false);
 		Transform container = car.transform.FindChild("Container");
 		Assert.Equal(2, container.childCount);

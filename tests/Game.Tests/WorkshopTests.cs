@@ -1,4 +1,4 @@
-// Jobs 39-46: the "Workshop" scene, driven as a player does (clicks, toggles, taps on the build).
+// The "Workshop" scene, driven as a player does (clicks, toggles, taps on the build).
 using System.Globalization;
 using System.IO;
 using dralaVio;
@@ -277,7 +277,7 @@ public class WorkshopTests : Play
 		Assert.DoesNotContain("HelpPanel", cmd("screen"));
 	}
 
-	// The host has no command for the mouse axes or for two fingers: the input is set as the player moves.
+	// a drag turns the camera rig, the scroll wheel zooms, a second finger rolls the camera around the first
 	[Fact]
 	public void cameraMovesRollsAndZooms()
 	{

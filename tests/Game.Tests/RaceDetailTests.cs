@@ -1,4 +1,5 @@
-// The mends that touch the race, one test each that fails without its mend. The Continue bar is
+// Details of the race past the plain run: power-ups and full lanes on the road, the FormulaTwo quest's pit stop, slow
+// motion, friend gates, the stadiums, special vehicles, invulnerability, reassembly, pedestrians. The Continue bar is
 // RaceTests.continueBarLetsTheRaceGoOnFor15Cups and the new-record gate RaceTests.roadMarkersStartGateKmLapsAndRecordGate.
 using System;
 using System.Collections.Generic;
@@ -8,7 +9,7 @@ using UnityEngine.SocialPlatforms;
 using galveLix;
 using Xunit;
 
-public class MendTests : RaceBase
+public class RaceDetailTests : RaceBase
 {
 	static List<string> onRoad(Component under)
 	{
