@@ -236,7 +236,7 @@ public static class Host
 		return sb.ToString().TrimEnd();
 	}
 
-	/// <summary>One line: scene, time, player state, distance, speed, cups, vehicle, locale.</summary>
+	/// <summary>One line: scene, time, player state (autopilot, paused), distance, speed, environment, cups, vehicle, locale.</summary>
 	public static string status()
 	{
 		string s = "scene=" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " time=" + Time.time.ToString("0.00", CultureInfo.InvariantCulture);

@@ -174,8 +174,7 @@ public static partial class Scenes
 		{
 			Go(go, "Canvas", typeof(Canvas));
 			Go(go, "Canvas/Text", typeof(Text));
-			GameObject trigger = Go(go, "Trigger", typeof(RoadMarkedElementTrigger));
-			Box(trigger, new Vector3(12f, 4f, 1f), true);
+			Box(Go(go, "Trigger", typeof(RoadMarkedElementTrigger)), new Vector3(12f, 4f, 1f), true);
 		}
 		return go;
 	}

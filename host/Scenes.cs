@@ -26,7 +26,7 @@ public static partial class Scenes
 		buildResources();
 		// the project's physics settings: a car on "Ignore Raycast" (the Fly power-up) meets no concrete
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), LayerMask.NameToLayer("Trigger"));
-		StandIn.RegisterScene("boot", buildBoot);
+		StandIn.RegisterScene(Boot, buildBoot);
 		StandIn.RegisterScene("main", () => buildMain(typeof(GalveLix)));
 		StandIn.RegisterScene("teaser", () => buildMain(typeof(TeaserScenario)));
 		StandIn.RegisterScene("Workshop", buildWorkshop);
@@ -439,8 +439,7 @@ public static partial class Scenes
 			Cam(vp, "Cameras/Camera_" + i, false);
 			Go(vp, "Decorations/Camera_" + i);
 		}
-		GameObject items = Go(vp, "Items");
-		Instance("Constructor/RoadElement_1", items, "RoadElement_1");
+		Instance("Constructor/RoadElement_1", Go(vp, "Items"), "RoadElement_1");
 		Instance("Vehicles/FormulaOne", Go(vp, "Player"), "FormulaOne");
 	}
 

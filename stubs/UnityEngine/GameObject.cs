@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal bool _visible;        // OnBecameVisible sent
 		private string _tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, null) { }
 		public GameObject(string name, params Type[] components)
 		{

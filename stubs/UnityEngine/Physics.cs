@@ -1,5 +1,5 @@
 // Stand-in for Unity's 3D physics: Rigidbody (moved by its velocity each fixed step, gravity, impulses; no solver), Collider /
-// BoxCollider / SphereCollider as world axis-aligned boxes, OnTriggerEnter/OnTriggerExit when two boxes start or
+// BoxCollider as world axis-aligned boxes, OnTriggerEnter/OnTriggerExit when two boxes start or
 // stop overlapping (one side with a Rigidbody, at least one a trigger, their layers not set apart by
 // IgnoreLayerCollision), Physics.Raycast/RaycastAll against those boxes.
 using System;
@@ -129,13 +129,6 @@ namespace UnityEngine
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = size; }
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = Vector3.one * (radius * 2f); }
 	}
 
 	public struct RaycastHit

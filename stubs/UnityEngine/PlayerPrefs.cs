@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public static class PlayerPrefs
 	{
-		public const string FileName = "PlayerPrefs.json";
+		private const string FileName = "PlayerPrefs.json";
 		private static string _folder;
 		private static Dictionary<string, int> _ints = new Dictionary<string, int>();
 		private static Dictionary<string, float> _floats = new Dictionary<string, float>();

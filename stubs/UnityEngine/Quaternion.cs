@@ -73,7 +73,7 @@ namespace UnityEngine
 		// rotation about z, then x, then y (degrees)
 		public static Quaternion Euler(float x, float y, float z)
 		{
-			return AngleAxis(y, Vector3.up) * AngleAxis(x, new Vector3(1f, 0f, 0f)) * AngleAxis(z, Vector3.forward);
+			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		}
 		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
@@ -86,7 +86,7 @@ namespace UnityEngine
 				float ex, ey, ez;
 				if (Math.Abs(sx) >= 0.99999f)
 				{
-					ex = (float)Math.PI * 0.5f * Math.Sign(sx);
+					ex = Mathf.PI * 0.5f * Math.Sign(sx);
 					ey = (float)Math.Atan2(-2f * (q.x * q.z - q.w * q.y), 1f - 2f * (q.y * q.y + q.z * q.z));
 					ez = 0f;
 				}
@@ -158,7 +158,7 @@ namespace UnityEngine
 			if (dot >= 1f - kEpsilon) return identity;
 			if (dot <= -1f + kEpsilon)
 			{
-				Vector3 axis = Vector3.Cross(new Vector3(1f, 0f, 0f), a);
+				Vector3 axis = Vector3.Cross(Vector3.right, a);
 				if (axis.sqrMagnitude < 1E-6f) axis = Vector3.Cross(Vector3.up, a);
 				return AngleAxis(180f, axis);
 			}

@@ -67,8 +67,6 @@ namespace UnityEngine
 	{
 		private readonly byte[] _bytes;
 
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { _bytes = bytes; }
 
 		// UTF-8, without a byte-order mark

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public sealed class UnityException : Exception
 	{
-		public UnityException() : base("A Unity Runtime error occurred!") { }
 		public UnityException(string message) : base(message) { }
 	}
 }
