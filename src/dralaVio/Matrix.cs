@@ -5,7 +5,7 @@ using branoren;
 
 namespace dralaVio
 {
-    using TypeInfo = Spare.ItemType;
+    using ItemType = Spare.ItemType;
 
     public class Matrix : MonoBehaviour
     {
@@ -60,7 +60,7 @@ namespace dralaVio
         /// </summary>
         /// <param name="item">Item.</param>
         /// <param name="position">Position.</param>
-        public bool                     addItem(Transform item, TypeInfo type, Vector3 position)
+        public bool                     addItem(Transform item, ItemType type, Vector3 position)
         {
             item.SetParent(transform, true);
             item.localPosition = position;
@@ -277,7 +277,7 @@ namespace dralaVio
     class ParticleSerializer
     {
         public string            id;
-        public TypeInfo          type;
+        public ItemType          type;
         public Vector3           position;
         public Quaternion        rotation;
 
@@ -285,7 +285,7 @@ namespace dralaVio
         {
 
         }
-        public ParticleSerializer(string id, TypeInfo type, Vector3 position, Quaternion rotation)
+        public ParticleSerializer(string id, ItemType type, Vector3 position, Quaternion rotation)
         {
             this.id = id;
             this.type = type;
@@ -306,7 +306,7 @@ namespace dralaVio
         public float animationTimeIncrement;
         public bool isAnimated;
 
-        public ParticleData(Transform transform, TypeInfo type)
+        public ParticleData(Transform transform, ItemType type)
         {
             this._transform = transform;
             this._type = type;
@@ -356,7 +356,7 @@ namespace dralaVio
                 return this._transform.name;
             }
         }
-        public TypeInfo type
+        public ItemType type
         {
             get
             {

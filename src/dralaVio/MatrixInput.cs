@@ -7,7 +7,7 @@ namespace dralaVio
     {
         public Workshop workshop;
         private Transform _touchObject;
-        private Vector3 _displacement;
+        private Vector3 _pressPosition;
         private Vector3 _direction;
         private Camera _camera;
         private bool raycast(Vector3 position, out RaycastHit hit)
@@ -79,7 +79,7 @@ namespace dralaVio
                             if (raycast(touch.position, out hit))
                             {
                                 _touchObject = hit.transform;
-                                _displacement = new Vector3(touch.position.x, touch.position.y, 0.0f);
+                                _pressPosition = new Vector3(touch.position.x, touch.position.y, 0.0f);
                             }
                         }
                     }
@@ -101,9 +101,9 @@ namespace dralaVio
                     }
                     if (touch.phase == TouchPhase.Moved)
                     {
-                        Vector3 speed = new Vector3(touch.position.x, touch.position.y, 0.0f);
-                        Console.trace("Vector3.Distance(_speed, speed) = " + Vector3.Distance(_displacement, speed));
-                        if (Vector3.Distance(_displacement, speed) > 7.5f)
+                        Vector3 pointerPosition = new Vector3(touch.position.x, touch.position.y, 0.0f);
+                        Console.trace("Vector3.Distance(_pressPosition, pointerPosition) = " + Vector3.Distance(_pressPosition, pointerPosition));
+                        if (Vector3.Distance(_pressPosition, pointerPosition) > 7.5f)
                             _touchObject = null;
                     }
                 }
@@ -119,7 +119,7 @@ namespace dralaVio
                         if (raycast(Input.mousePosition, out hit))
                         {
                             _touchObject = hit.transform;
-                            _displacement = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0.0f);
+                            _pressPosition = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0.0f);
 
                         }
                     }
@@ -142,9 +142,9 @@ namespace dralaVio
                 }
                 if (Input.GetMouseButton(0))
                 {
-                    Vector3 speed = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0.0f);
-                    Console.trace("Vector3.Distance(_speed, speed) = " + Vector3.Distance(_displacement, speed));
-                    if (Vector3.Distance(_displacement, speed) > 7.5f)
+                    Vector3 pointerPosition = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0.0f);
+                    Console.trace("Vector3.Distance(_pressPosition, pointerPosition) = " + Vector3.Distance(_pressPosition, pointerPosition));
+                    if (Vector3.Distance(_pressPosition, pointerPosition) > 7.5f)
                         _touchObject = null;
                 }
             }

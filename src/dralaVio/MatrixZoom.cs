@@ -39,8 +39,8 @@ namespace dralaVio
             {
                 if (Input.GetAxis("Mouse ScrollWheel") != 0f)
                 {
-                    float sensitivity = Input.GetAxis("Mouse ScrollWheel");
-                    _camera.fieldOfView = Mathf.Lerp(_camera.fieldOfView, _camera.fieldOfView - sensitivity * 2.0f, 1.25f * 60.0f * Time.deltaTime);
+                    float scroll = Input.GetAxis("Mouse ScrollWheel");
+                    _camera.fieldOfView = Mathf.Lerp(_camera.fieldOfView, _camera.fieldOfView - scroll * 2.0f, 1.25f * 60.0f * Time.deltaTime);
                 }
             }
             _camera.fieldOfView = Mathf.Clamp(_camera.fieldOfView, 25.0f, 50.0f);

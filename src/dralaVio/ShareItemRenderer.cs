@@ -6,7 +6,7 @@ namespace dralaVio
 {
 public class ShareItemRenderer : MonoBehaviour
 {
-    float py;
+    float scaleVelocity;
     float elasticity = 0.8f;
     float strength = 0.1f;
     float desireScale = 0.65f;
@@ -75,11 +75,11 @@ public class ShareItemRenderer : MonoBehaviour
         Vector3 scale = transform.localScale;
         float force = desireScale - scale.y;
 
-        py = py * elasticity + force * strength;
+        scaleVelocity = scaleVelocity * elasticity + force * strength;
 
-        scale.x += py;
-        scale.y += py;
-        scale.z += py;
+        scale.x += scaleVelocity;
+        scale.y += scaleVelocity;
+        scale.z += scaleVelocity;
 
         transform.localScale = scale;
     }

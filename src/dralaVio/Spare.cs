@@ -3,7 +3,6 @@ using UnityEngine.EventSystems;
 
 namespace dralaVio
 {
-    using TypeInfo = Spare.ItemType;
     public class Spare : MonoBehaviour
     {
         public enum ItemType
@@ -12,7 +11,7 @@ namespace dralaVio
             Cube,
             Suspension
         }
-        public TypeInfo type = TypeInfo.Avatar;
+        public ItemType type = ItemType.Avatar;
 
         public void Awake()
         {

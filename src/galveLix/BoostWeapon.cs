@@ -47,21 +47,21 @@ namespace galveLix
 
 			GameObject go = ObjectPool.getInstance("WeaponFlash", true);
 
-            Transform transform = go.transform;
+            Transform flashTransform = go.transform;
 
             _light = go.GetComponent<Light>();
 			_light.intensity = 1.65f;
 
             Vector3 pos = Vector3.Lerp(
-                base.transform.position,
+                transform.position,
                 _target.position,
                 0.65f
             );
 
             pos.y = 2f;
 
-		    transform.SetParent(base.transform, false);
-		    transform.position = pos;
+		    flashTransform.SetParent(transform, false);
+		    flashTransform.position = pos;
 
 			GalveLix.instance.soundManager.boostWeapon.Play();
 
@@ -86,7 +86,7 @@ namespace galveLix
                 Gizmos.color = Color.cyan;
                 Gizmos.DrawLine(
                     _vehicle.transform.position,
-                    _vehicle.transform.position + (base.transform.forward * -1) * _feelerLength
+                    _vehicle.transform.position + (transform.forward * -1) * _feelerLength
                 );
             }
         }
@@ -96,7 +96,7 @@ namespace galveLix
 		    if (_vehicle != null) {
 		        Ray feeler = new Ray(
 		            _vehicle.transform.position,
-                    base.transform.forward * -1
+                    transform.forward * -1
                 );
 
                 RaycastHit hit;

@@ -72,9 +72,9 @@ namespace galveLix{
 			avatar_1_LocalPosition.y = 0.25f * Mathf.Cos(Time.timeSinceLevelLoad*5);
 			avatar_1_LocalPosition.z = -0.25f * Mathf.Sin(Time.timeSinceLevelLoad*5);
 			
-			Vector3 _avatar_2_LocalPosition = Vector3.zero;
-			_avatar_2_LocalPosition.y = 0.25f * Mathf.Cos(Time.timeSinceLevelLoad*5 + Mathf.PI);
-			_avatar_2_LocalPosition.z = -0.25f * Mathf.Sin(Time.timeSinceLevelLoad*5 + Mathf.PI);
+			Vector3 avatar_2_LocalPosition = Vector3.zero;
+			avatar_2_LocalPosition.y = 0.25f * Mathf.Cos(Time.timeSinceLevelLoad*5 + Mathf.PI);
+			avatar_2_LocalPosition.z = -0.25f * Mathf.Sin(Time.timeSinceLevelLoad*5 + Mathf.PI);
 			
 			float avatar_1_Angle = Mathf.Cos(Time.timeSinceLevelLoad*5) * 10;
 			float avatar_2_Angle = Mathf.Cos(Time.timeSinceLevelLoad*5 + Mathf.PI) * 10;
@@ -82,7 +82,7 @@ namespace galveLix{
 
 			//Local Position
 			avatarTransform.localPosition = avatar_1_Position + avatar_1_LocalPosition;
-			avatar_2_Transform.localPosition = avatar_2_Position + _avatar_2_LocalPosition;
+			avatar_2_Transform.localPosition = avatar_2_Position + avatar_2_LocalPosition;
 			
 			//Avatar Local Rotation
 			avatarTransform.localRotation = Quaternion.AngleAxis(avatar_1_Angle, Vector3.left);

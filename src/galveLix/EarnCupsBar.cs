@@ -96,21 +96,21 @@ namespace galveLix
 				Transform amountTransform = stateEarnedTransform.FindChild ("AmountText");
 				Transform textTransform = stateEarnedTransform.FindChild ("Text");
 				Text cupsText = amountTransform.GetComponent<Text> ();
-				Text agreeText = textTransform.GetComponent<Text> ();
+				Text messageText = textTransform.GetComponent<Text> ();
 				
 				string str = LocaleManager.getString ("notification_earned_gift");
 				str = string.Format (str, "");
 				
 				cupsText.text = "" + SettingManager.instance.getAdsReward ();
-				agreeText.text = str;
+				messageText.text = str;
 			}
 			else {
 				stateEarnTransform.gameObject.SetActive (true);
 				stateEarnedTransform.gameObject.SetActive (false);
 				
 				Transform textTransform = stateEarnTransform.FindChild ("Text");
-				Text cupsText = textTransform.GetComponent<Text> ();
-				cupsText.text = LocaleManager.getString ("notification_earn_gift");
+				Text messageText = textTransform.GetComponent<Text> ();
+				messageText.text = LocaleManager.getString ("notification_earn_gift");
 			}
 		}
 		

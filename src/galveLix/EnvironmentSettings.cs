@@ -31,12 +31,12 @@ namespace galveLix
 				return;
 			}
 
-			Environment plastEnvironment = _environment;
-			plastEnvironment.deactivate();
+			Environment previousEnvironment = _environment;
+			previousEnvironment.deactivate();
 			Transform environmentTransform = transform.FindChild(name);
 			_environment = environmentTransform.GetComponent<Environment>();
-			_environment.activate(plastEnvironment);
-			if(plastEnvironment.roadDecoration != _environment.roadDecoration)
+			_environment.activate(previousEnvironment);
+			if(previousEnvironment.roadDecoration != _environment.roadDecoration)
 			{
 				if(!ObjectPool.hasInstance(_environment.roadDecoration+"_1"))
 				{

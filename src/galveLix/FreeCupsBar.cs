@@ -26,13 +26,13 @@ namespace galveLix
 				Transform amountTransform = stateDelayTransform.FindChild ("AmountText");
 				Transform textTransform = stateDelayTransform.FindChild ("Text");
 				Text delayText = amountTransform.GetComponent<Text> ();
-				Text readyText = textTransform.GetComponent<Text> ();
+				Text messageText = textTransform.GetComponent<Text> ();
 				
 				var span = TimeSpan.FromSeconds (seconds);
 				string text = LocaleManager.getString ("notification_free_gift_delay");
 				text = string.Format(text, "");
 				
-				readyText.text = text;
+				messageText.text = text;
 				delayText.text = span.ToString ();
 			} else if (seconds == 0) {
 				stateDelayTransform.gameObject.SetActive (false);

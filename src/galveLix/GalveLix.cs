@@ -648,8 +648,8 @@ namespace galveLix
 			// Always takes child 0, so poolInstance must move the child out of Blueprint or this
 			// loop never ends.
 			while(blueprint.childCount>0) {
-				Transform transform = blueprint.GetChild(0);
-				ObjectPool.poolInstance(transform.gameObject);
+				Transform child = blueprint.GetChild(0);
+				ObjectPool.poolInstance(child.gameObject);
 			}
 			
 			// Subscribed before market.init so a change it raises reaches onMarketChange.

@@ -146,26 +146,26 @@ namespace galveLix
                 case "add-spare":
                     if (commandArgs.Length > 1)
                     {
-                        string id1 = commandArgs[1];
+                        string spareId = commandArgs[1];
                         if (commandArgs.Length > 2)
                         {
                             int cnt = 0;
 
                             if (int.TryParse(commandArgs[2], out cnt))
                             {
-                                SpareManager.instance.addSpare(id1, cnt);
+                                SpareManager.instance.addSpare(spareId, cnt);
                             }
                             else
                             {
-                                SpareManager.instance.addSpare(id1, 1);
+                                SpareManager.instance.addSpare(spareId, 1);
                             }
                         }
                         else
                         {
-                            SpareManager.instance.addSpare(id1, 1);
+                            SpareManager.instance.addSpare(spareId, 1);
                         }
 
-                        Console.trace("Spare " + id1 + " = " + SpareManager.instance.getSpareCount(id1));
+                        Console.trace("Spare " + spareId + " = " + SpareManager.instance.getSpareCount(spareId));
                     }
                     break;
                 case "ads":

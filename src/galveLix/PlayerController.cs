@@ -425,9 +425,9 @@ namespace galveLix
                 _speed = Mathf.Lerp(_speed, _speedThreshold, 2.5f * Time.deltaTime);
                 
                 // Target engine pitch is 0.75 at rest, 1.35 at speed 40 and 2.25 at speed 100.
-                float playableSpeedTreash = 1.5f * _speed / 100f + 0.75f;
+                float targetPitch = 1.5f * _speed / 100f + 0.75f;
                 
-                pitchThreshold = Mathf.Lerp(pitchThreshold, playableSpeedTreash, 1f * Time.deltaTime);
+                pitchThreshold = Mathf.Lerp(pitchThreshold, targetPitch, 1f * Time.deltaTime);
                 engineLoop.pitch = Mathf.Lerp(engineLoop.pitch, pitchThreshold, 2.5f * Time.deltaTime);
                 
                 float direction = 0f;

@@ -166,20 +166,20 @@ namespace galveLix
 					//  с противоположной стороны.
 					if (concreteGameObject)
 					{
-						int[] indexes;
+						int[] oppositeLanes;
 
 						Vector3 concrete = concreteGameObject.transform.localPosition;
 						if (concrete.x == -6.0f)
-							indexes = new int[] { 6 };
+							oppositeLanes = new int[] { 6 };
 						else if (concrete.x == 6.0f)
-							indexes = new int[] { -6 };
+							oppositeLanes = new int[] { -6 };
 						else
-							indexes = new int[0];
+							oppositeLanes = new int[0];
 
 						int index = -1;
-						for (int i = 0; i < indexes.Length; i++)
+						for (int i = 0; i < oppositeLanes.Length; i++)
 						{
-							index = _stageLanes.IndexOf(indexes[i]);
+							index = _stageLanes.IndexOf(oppositeLanes[i]);
 							if (index != -1)
 								break;
 						}

@@ -219,8 +219,8 @@ public void updateLocale()
 			{
 				RoadElement.color = 180+Random.value*120;
 			}
-			float game = Mathf.Clamp(SettingManager.instance.gameSessionOverall,0,50);
-			float seedMax = game*0.003f;
+			float sessions = Mathf.Clamp(SettingManager.instance.gameSessionOverall,0,50);
+			float seedMax = sessions*0.003f;
 			_seed = Random.value*seedMax; 
 			RoadElement roadElement = null;
 			for (int i = 0; i < transform.childCount; i++)

@@ -112,23 +112,23 @@ namespace galveLix {
 				// tutorial on/off
 				if (SettingManager.instance.tutorialEnabled) {
 					
-					var obj = GalveLix.instance.obstacleManager;
-					var go = obj.gameObject;
+					var obstacleManager = GalveLix.instance.obstacleManager;
+					var go = obstacleManager.gameObject;
 
-					if(obj is TutorialObstacleManager == false) {
+					if(obstacleManager is TutorialObstacleManager == false) {
 						
-						Destroy(obj);
+						Destroy(obstacleManager);
 						go.AddComponent<TutorialObstacleManager>();
 					}
 				}
 				else {
 					
-					var obj = GalveLix.instance.obstacleManager;
-					var go = obj.gameObject;
+					var obstacleManager = GalveLix.instance.obstacleManager;
+					var go = obstacleManager.gameObject;
 
-					if(obj is TutorialObstacleManager == true) {
+					if(obstacleManager is TutorialObstacleManager == true) {
 
-						Destroy(obj);
+						Destroy(obstacleManager);
 						go.AddComponent<ObstacleManager>();
 					}
 				}

@@ -160,8 +160,7 @@ namespace galveLix
 				rigidbody.useGravity = true;
 			}
 
-            VehicleRigidController tempController = transform.GetComponent<VehicleRigidController>();
-            tempController.OnEnable();
+			transform.GetComponent<VehicleRigidController>().OnEnable();
 
 			Destroy( this );
 		}

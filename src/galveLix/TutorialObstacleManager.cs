@@ -15,9 +15,9 @@ namespace galveLix {
 
         public override void redistributeProbabilities(float x, float seed) {
             TutorialPanel tutorialPanel = GalveLix.instance.mainMenu.tutorialPanel;
-            string index = tutorialPanel.currentSlide;
+            string slide = tutorialPanel.currentSlide;
 
-            switch (index) {
+            switch (slide) {
                 case "":
                 case "tutorial_driving": 
                 case "tutorial_no_brakes":

@@ -71,8 +71,8 @@ namespace galveLix
 
 			stateCommonTransform.gameObject.SetActive (true);
 
-			Transform transform = stateCommonTransform.FindChild ("Text");
-			Text text = transform.GetComponent<Text> ();
+			Transform textTransform = stateCommonTransform.FindChild ("Text");
+			Text text = textTransform.GetComponent<Text> ();
 			text.text = LocaleManager.getString (_currentSlide);
 			
 			if (_currentSlide != "tutorial_lose" && _currentSlide != "tutorial_crash") {

@@ -31,9 +31,9 @@ namespace galveLix
 		{
 			Console.warning ("VehiclePresentation::makePicture()");
 			int index = 1;
-			Transform camerasTransform = transform.FindChild ("Decorations");
-			while (camerasTransform.FindChild ("Camera_" + index)) {
-				Transform camera = camerasTransform.FindChild ("Camera_" + index);
+			Transform decorationsTransform = transform.FindChild ("Decorations");
+			while (decorationsTransform.FindChild ("Camera_" + index)) {
+				Transform camera = decorationsTransform.FindChild ("Camera_" + index);
 				camera.gameObject.SetActive (false);
 				index ++;
 			}
@@ -53,7 +53,7 @@ namespace galveLix
 			vehicle = ObjectPool.getInstance(_vehicleName, true).transform;
 			
 			Camera myCamera = getRandomCamera ();
-			Transform randomCameraTransform = camerasTransform.FindChild (myCamera.name);
+			Transform randomCameraTransform = decorationsTransform.FindChild (myCamera.name);
 			randomCameraTransform.gameObject.SetActive (true);
 			
 			PaparazzoController paparazzoController = GalveLix.instance.paparazzo;

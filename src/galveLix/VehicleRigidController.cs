@@ -77,9 +77,9 @@ namespace galveLix
                 }
                 else
                 {
-                    Transform transform = rigidbody.transform;
+                    Transform particleTransform = rigidbody.transform;
 
-                    tempForce.x = transform.localPosition.x * 1.25f;
+                    tempForce.x = particleTransform.localPosition.x * 1.25f;
                     tempForce.y = 0f;
                 }
 
@@ -167,8 +167,7 @@ namespace galveLix
                 {
                     Rigidbody rigidbody = _particleRigidbodyList[i];
 
-                    ParticleRigidData temp = new ParticleRigidData(rigidbody.transform);
-                    _particles[count++] = temp;
+                    _particles[count++] = new ParticleRigidData(rigidbody.transform);
                 }
             }
         }

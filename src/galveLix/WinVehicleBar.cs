@@ -51,11 +51,11 @@ namespace galveLix
                 Text txtAmount = txtAmountGO.GetComponent<Text>();
                 Text txtText = txtTextGO.GetComponent<Text>();
 
-                string textAmount = LocaleManager.getString("notification_win_vehicle_delay");
-                textAmount = string.Format(textAmount, string.Empty);
+                string text = LocaleManager.getString("notification_win_vehicle_delay");
+                text = string.Format(text, string.Empty);
                 
                 txtAmount.text = string.Empty + amount;
-                txtText.text = textAmount;
+                txtText.text = text;
             } else {
                 stateDelayTransform.gameObject.SetActive(false);
                 stateReadyTransform.gameObject.SetActive(true);
