@@ -143,8 +143,8 @@ namespace dralaVio
             get
             {
                 float result = 0.0f;
-                result += ((float)_particleDataList.Count) * 0.4f;
-                result += ((float)_avatarTransforms.Length) * 1.7f;
+                result += _particleDataList.Count * 0.4f;
+                result += _avatarTransforms.Length * 1.7f;
                 for (int i = 0; i < _wheelTransforms.Length; i++)
                 {
                     Transform transform = _wheelTransforms[i];

@@ -438,9 +438,9 @@ namespace galveLix
 					ObjectPool.poolInstanceFromResourses("Vehicles/"+vehicle+"Rigid", 1);
 				}
 
-				GameObject vehicleGameObject = (GameObject)ObjectPool.getInstance(vehicle, true);
-				GameObject particleGameObject = (GameObject)ObjectPool.getInstance(vehicle+"Particle", true);
-				GameObject rigidGameObject = (GameObject)ObjectPool.getInstance(vehicle+"Rigid", true);
+				GameObject vehicleGameObject = ObjectPool.getInstance(vehicle, true);
+				GameObject particleGameObject = ObjectPool.getInstance(vehicle+"Particle", true);
+				GameObject rigidGameObject = ObjectPool.getInstance(vehicle+"Rigid", true);
 
 				VehicleBase vehicleBase = vehicleGameObject.GetComponent<VehicleBase>();
 				SlotVehicleController slotController = rigidGameObject.GetComponent<SlotVehicleController>();

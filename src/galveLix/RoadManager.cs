@@ -139,7 +139,7 @@ public void updateLocale()
 		private RoadElement createDefault()
 		{
 			GameObject go;
-			float newDistanceY = (float)SocialDecorator.convertScoreToDistance(SocialDecorator.instance.distanceTop); 
+			float newDistanceY = SocialDecorator.convertScoreToDistance(SocialDecorator.instance.distanceTop); 
 			float distanceY = -_frontPosition.z;
 			if(!SettingManager.instance.tutorialEnabled && !_elementNewDistanceAdded && newDistanceY <= distanceY && newDistanceY > 0)
 			{
