@@ -87,8 +87,7 @@ public class CubePalette : Palette
 
         updateList();
 
-        ItemRenderer itemRenderer = _itemList[0];
-        itemRenderer.isOn = true;
+        _itemList[0].isOn = true;
     }
 }
 

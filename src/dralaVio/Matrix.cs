@@ -147,8 +147,7 @@ namespace dralaVio
                 result += _avatarTransforms.Length * 1.7f;
                 for (int i = 0; i < _wheelTransforms.Length; i++)
                 {
-                    Transform transform = _wheelTransforms[i];
-                    Vector3 localScale = transform.localScale;
+                    Vector3 localScale = _wheelTransforms[i].localScale;
                     float size = (Mathf.Abs(localScale.x) + Mathf.Abs(localScale.y) + Mathf.Abs(localScale.z)) / 3.0f;
                     result += size * 0.9f;
                 }
@@ -181,8 +180,7 @@ namespace dralaVio
             for (int i = 0; i < _particleDataList.Count; i++)
             {
                 ParticleData data = _particleDataList[i];
-                ParticleSerializer serializer = new ParticleSerializer(data.name, data.type, data.position, data.rotation);
-                document.particles[i] = serializer;
+                document.particles[i] = new ParticleSerializer(data.name, data.type, data.position, data.rotation);
             }
             return JsonUtility.ToJson(document);
         }
@@ -230,8 +228,6 @@ namespace dralaVio
                     }
                 }
                 Gizmos.matrix = Matrix4x4.identity;
-                Vector3 spawnPoint = transform.position;
-                spawnPoint += Vector3.one * 0.25f;
             }
         }
         public void Update()

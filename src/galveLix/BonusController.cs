@@ -30,8 +30,7 @@ namespace galveLix
 			{
 				if (collider.CompareTag("Player") || collider.CompareTag("VehicleAvatar"))
 				{
-					ObstacleManager obstacleManager = GalveLix.instance.obstacleManager;
-					obstacleManager.hasBonus = false;
+					GalveLix.instance.obstacleManager.hasBonus = false;
 
 					SettingManager.instance.questTrigger(this);
 

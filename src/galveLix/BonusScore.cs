@@ -30,8 +30,7 @@ namespace galveLix {
         private Text _labelText;
 
         public void Start() {
-            PlayerController playerCtrl = GalveLix.instance.player;
-            _playerTransform = playerCtrl.transform;
+            _playerTransform = GalveLix.instance.player.transform;
 
             _labelText = this.transform.FindChild("Text").GetComponent<Text>();
             _labelColor = _labelText.color;

@@ -36,8 +36,7 @@ namespace galveLix
 			{
 				if (collider.CompareTag("Player") || collider.CompareTag("VehicleAvatar"))
 				{
-					ObstacleManager obstacleManager = GalveLix.instance.obstacleManager;
-					obstacleManager.hasSpare = false;
+					GalveLix.instance.obstacleManager.hasSpare = false;
 
 					SettingManager.instance.questTrigger(this);
 
@@ -61,8 +60,7 @@ namespace galveLix
 		{
 			if (_collider.enabled)
 			{
-				ObstacleManager obstacleManager = GalveLix.instance.obstacleManager;
-				obstacleManager.hasSpare = false;
+				GalveLix.instance.obstacleManager.hasSpare = false;
 			}
 			
 			base.OnDisable();

@@ -44,8 +44,7 @@ namespace galveLix {
         }
 
         public void Start() {
-            PlayerController playerCtrl = GalveLix.instance.player;
-            _playerTransform = playerCtrl.transform;
+            _playerTransform = GalveLix.instance.player.transform;
             gameObject.SetActive(false);
         }
 

@@ -98,7 +98,6 @@ namespace galveLix {
                 _cameraTransform.localPosition = Vector3.Lerp(_cameraTransform.localPosition, _cameraTransform.localPosition + UnityEngine.Random.insideUnitSphere * 0.175f, 25 * Time.deltaTime);
 			}
 
-  			Vector3 playerPosition = _player.transform.position;
             Vector3 cameraPosition = Vector3.zero; 
 
             if (Screen.width < Screen.height) {

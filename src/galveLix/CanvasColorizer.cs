@@ -54,9 +54,7 @@ namespace galveLix
 
     public void Update()
     {
-      Color rgba = ColorUtils.HSVtoRGB(_color, 0.65f, _brightness);
-
-      _image.color = rgba;
+      _image.color = ColorUtils.HSVtoRGB(_color, 0.65f, _brightness);
     }
   }
 }

@@ -6,9 +6,7 @@ namespace galveLix
 	{
 		public override void create(float progress, float seed)
 		{
-			EnvironmentSettings environmentSettings = GalveLix.instance.environment;
-			
-			changeEnvironment(environmentSettings);
+			changeEnvironment(GalveLix.instance.environment);
 			
 			updateColor();
 			

@@ -79,14 +79,12 @@ namespace galveLix {
 			int i = 0;
 
 			foreach (Transform child in _brokenTransform) {				
-				ParticleData data = new ParticleData(child, UnityEngine.Random.value < shadowRatio);
-				_particles[i++] = data;
+				_particles[i++] = new ParticleData(child, UnityEngine.Random.value < shadowRatio);
 			}
 
             if (_brokenSideTransform != null) {
                 foreach (Transform child in _brokenSideTransform) {
-                    ParticleData data = new ParticleData(child, UnityEngine.Random.value < shadowRatio);
-                    _particles[i++] = data;
+                    _particles[i++] = new ParticleData(child, UnityEngine.Random.value < shadowRatio);
                 }
             }
 		}

@@ -61,9 +61,7 @@ namespace galveLix
         {
           _x = Mathf.Clamp(_x + 4.0f * Time.deltaTime, 0, 10);
           float value = 0.5f * Mathf.Sin(1.5f * Mathf.PI + Mathf.PI * _x) + 0.5f;
-          Color c = new Color(1, 1, 1, value);
-
-          _activeStateImage.color = c;
+          _activeStateImage.color = new Color(1, 1, 1, value);
         }
         else
         {

@@ -17,8 +17,7 @@ namespace galveLix
         shareButtonTransform = buttons.FindChild("ShareButton");
       }
 
-      ShareButton button = shareButtonTransform.GetComponent<ShareButton>();
-      ElementAccentuator accentuator = button.accenuator;
+      ElementAccentuator accentuator = shareButtonTransform.GetComponent<ShareButton>().accenuator;
 
       accentuator.delay = delay;
       accentuator.interval = float.MaxValue;

@@ -398,8 +398,6 @@ namespace galveLix
 
 		private void openGiftBox()
 		{
-			SoundManager soundManager = GalveLix.instance.soundManager;
-
 			if (_state == STATE_WIN_VEHICLE)
 			{
 				string vehicle = _giftItem.giftName;

@@ -228,7 +228,6 @@ namespace galveLix
 			{
 				GameObject spare = ObjectPool.getInstance("BonusSpare",true);
 				spare.transform.SetParent(transform,false);
-				BonusSpareController controller = spare.GetComponent<BonusSpareController>();
 				hasSpare = true;
 				return spare;
 			}

@@ -230,9 +230,7 @@ namespace galveLix
 				_utilityPole.transform.localPosition = position;
 			}
 
-			EnvironmentSettings environmentSettings = GalveLix.instance.environment;
-
-			changeEnvironment(environmentSettings);
+			changeEnvironment(GalveLix.instance.environment);
 			
 			updateColor();
 			

@@ -16,8 +16,7 @@ namespace galveLix
 		{
 			// Adds all scratches the player reports in this call, not just one.
 			if (pointer is PlayerController) {
-				int num = (pointer as PlayerController).scratchCount;
-				count += num;
+				count += (pointer as PlayerController).scratchCount;
 			}
 		}
 	}

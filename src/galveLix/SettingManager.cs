@@ -116,8 +116,7 @@ namespace galveLix {
         }
 
         public int getGiftDelaySec() {
-            System.DateTime a = System.DateTime.Now;
-            System.TimeSpan timeSpan = a.Subtract(_giftCollectedDateTime);
+            System.TimeSpan timeSpan = System.DateTime.Now.Subtract(_giftCollectedDateTime);
             int seconds = (int)timeSpan.TotalSeconds;
 
             if (seconds < 0) {

@@ -206,7 +206,6 @@ namespace galveLix {
 		public void Start() {
 
 			var canvasTransform = transform.FindChild("ComposerCanvas");
-			var composerCamera = transform.FindChild("ComposerCamera");
 
 			leaderboardTransform = canvasTransform.FindChild("Leaderboard");
 			presentationTransform = canvasTransform.FindChild("Presentation");
@@ -585,10 +584,7 @@ namespace galveLix {
 			if(MenuPanel.invalidateEvent() == false)
 				return;
 			
-			var galveLix = GalveLix.instance;
-			var mainMenu = galveLix.mainMenu;
-			
-			mainMenu.sharePanel.shareItem(layoutTransform.FindChild("Icon_1"));
+			GalveLix.instance.mainMenu.sharePanel.shareItem(layoutTransform.FindChild("Icon_1"));
 		}
 
 		// ======================================================
@@ -607,8 +603,7 @@ namespace galveLix {
 			_destPosition = new Vector3(-250, -500, 0);
 			transform.localScale = new Vector3(1, 0, 1);
 
-			var galveLix = GalveLix.instance;
-			galveLix.soundManager.sharePreview.Play();
+			GalveLix.instance.soundManager.sharePreview.Play();
 
 			gameObject.SetActive(true);
 		}

@@ -20,9 +20,7 @@ namespace galveLix
 
 		public override void create(float progress, float seed)
 		{
-			ObstacleManager obstacleManager = GalveLix.instance.obstacleManager;
-			EnvironmentSettings environmentSettings = GalveLix.instance.environment;
-			changeEnvironment(environmentSettings);
+			changeEnvironment(GalveLix.instance.environment);
 			updateColor();
 			updateRoadColor();
 		}

@@ -34,8 +34,7 @@ namespace galveLix{
 		}
 
 		void OnDisable(){
-			ObstacleManager obstacleManager = GalveLix.instance.obstacleManager;
-			obstacleManager.hasSubject = false;
+			GalveLix.instance.obstacleManager.hasSubject = false;
 			CancelInvoke("poolInvoker");
 		}
 	}

@@ -94,7 +94,6 @@ namespace galveLix
 
             for (int i = 0; i < _particles.Length; i++)
             {
-                ParticleRigidData item = _particles[i];
                 Rigidbody rigidbody = _particleRigidbodyList[i];
 
                 rigidbody.isKinematic = true;
