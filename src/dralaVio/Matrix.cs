@@ -207,7 +207,7 @@ namespace dralaVio
         {
             if (drawGizmos)
             {
-                Vector3 position = new Vector3(Matrix.XDimension, Matrix.YDimension, Matrix.ZDimension) * 0.5f;
+                Vector3 position = new Vector3(Matrix.XDimension, Matrix.YDimension, Matrix.ZDimension) * Workshop.CellSize;
                 Color color = Color.grey;
                 color.a = 0.5f;
                 Gizmos.matrix = transform.localToWorldMatrix;
@@ -221,9 +221,9 @@ namespace dralaVio
                     {
                         for (int z = 0; z < Matrix.ZDimension; z++)
                         {
-                            Vector3 pos = new Vector3(x, y, z) * 0.5f;
+                            Vector3 pos = new Vector3(x, y, z) * Workshop.CellSize;
                             Gizmos.color = color;
-                            Gizmos.DrawWireCube(pos + Vector3.one * 0.25f, Vector3.one * 0.5f);
+                            Gizmos.DrawWireCube(pos + Vector3.one * (Workshop.CellSize * 0.5f), Vector3.one * Workshop.CellSize);
                         }
                     }
                 }

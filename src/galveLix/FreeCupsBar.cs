@@ -64,7 +64,7 @@ namespace galveLix
 			}
 
 			mainMenu.buttonClick.Play ();
-			mainMenu.openPanel (mainMenu.marketPanel, 2);
+			mainMenu.openPanel (mainMenu.marketPanel, MarketController.STATE_CUPS);
 
 			AnalyticsDecorator.instance.freeCupsButtonClick ();
 		}

@@ -354,7 +354,7 @@ namespace galveLix
 
             Console.trace("onMarketPanelClosed()");
 
-            openPanel(marketPanel, 0);
+            openPanel(marketPanel, MarketController.STATE_VEHICLES);
         }
 
         private void onMenuPanelClosing(CustomEvent customEvent)
@@ -411,7 +411,7 @@ namespace galveLix
 
                         if (panel is MarketPanel)
                         {
-                            if (market.state != 0)
+                            if (market.state != MarketController.STATE_VEHICLES)
                             {
                                 if (!this.marketPanel.hasEventListener("close"))
                                 {
@@ -709,7 +709,7 @@ namespace galveLix
                 MenuPanel.invalidateEvent();
             }
 
-            openPanel(marketPanel, 0);
+            openPanel(marketPanel, MarketController.STATE_VEHICLES);
 
             AnalyticsDecorator.instance.marketButtonClick();
         }

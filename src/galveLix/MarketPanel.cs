@@ -18,7 +18,7 @@ namespace galveLix
             market.updateVehicles(productIdentifier);
 
             descLine.text = LocaleManager.getString("vehicle_" + productIdentifier);
-            descLine.state = 3;
+            descLine.state = DescriptionLine.STATE_START;
         }
 
         public void panelClick()
@@ -37,7 +37,7 @@ namespace galveLix
 
             MarketController market = GalveLix.instance.market;
 
-            if (descLine.state == 1)
+            if (descLine.state == DescriptionLine.STATE_BUY_ALLOW)
             {
                 
                 string vehicleName = (market.selectedItem as MarketVehicleRenderer).vehicleName;
@@ -49,24 +49,24 @@ namespace galveLix
                     StoreKitDecorator.instance.purchase(vehicleName);
                 }
             }
-            else if (descLine.state == 2)
+            else if (descLine.state == DescriptionLine.STATE_BUY_DENY)
             {
                 GalveLix.instance.soundManager.buttonClickDisabled.Play();
 
                 if (StoreKitDecorator.instance.isInitialized)
                 {
-                    descLine.state = 1;
+                    descLine.state = DescriptionLine.STATE_BUY_ALLOW;
                 }
                 else
                 {
-                    descLine.state = 2;
+                    descLine.state = DescriptionLine.STATE_BUY_DENY;
                 }
             }
-            else if (descLine.state == 3)
+            else if (descLine.state == DescriptionLine.STATE_START)
             {
                 mainMenu.buttonClick.Play();
 
-                if (market.state == 1)
+                if (market.state == MarketController.STATE_WIN_VEHICLE)
                 {
                     SettingManager.instance.vehicle = (market.selectedItem as MarketGiftRenderer).giftName;
                 }
@@ -91,7 +91,7 @@ namespace galveLix
 
                 mainMenu.startGameButtonClick(false);
             }
-            else if (descLine.state == 0)
+            else if (descLine.state == DescriptionLine.STATE_BACK)
             {
                 mainMenu.buttonClick.Play();
 

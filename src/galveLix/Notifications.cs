@@ -76,7 +76,7 @@ namespace galveLix
                     float earnCupsProbability = UnityEngine.Random.value;
                     float earnCupsThreshold = 0.40f;
 
-                    if (SettingManager.instance.cups > 75 && SettingManager.instance.cups < 100) {
+                    if (SettingManager.instance.cups > 75 && SettingManager.instance.cups < MarketController.WIN_VEHICLE_PRICE) {
                          earnCupsThreshold += 0.15f;
                     }
 
@@ -118,13 +118,13 @@ namespace galveLix
                 if (isPlayerRewarded) {
                     _secondLine = _winVehicleBar;
                 } else if (isRestore) {
-                    if (SettingManager.instance.cups >= 100) {
+                    if (SettingManager.instance.cups >= MarketController.WIN_VEHICLE_PRICE) {
                         _secondLine = _winVehicleBar;
                     } else if (SettingManager.instance.quest != null) {
                         _secondLine = _questBar;
                     }
                 } else {
-                    if (SettingManager.instance.cups >= 100) {
+                    if (SettingManager.instance.cups >= MarketController.WIN_VEHICLE_PRICE) {
                         _secondLine = _winVehicleBar;
                     } else {
                         float questProbability = UnityEngine.Random.value;

@@ -27,7 +27,7 @@ namespace galveLix
             if (!invalidateEvent()) return;
 
             mainMenu.buttonClick.Play();
-            mainMenu.openPanel(mainMenu.marketPanel, 2, true, null);
+            mainMenu.openPanel(mainMenu.marketPanel, MarketController.STATE_CUPS, true, null);
         }
 
         public override void open(float delay = 0.0f, Dictionary<string, object> data = null)

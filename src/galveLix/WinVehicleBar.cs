@@ -31,7 +31,7 @@ namespace galveLix
             if (!invalidateEvent()) return;
 
             mainMenu.buttonClick.Play();
-            mainMenu.openPanel(mainMenu.marketPanel, 1, false, null);
+            mainMenu.openPanel(mainMenu.marketPanel, MarketController.STATE_WIN_VEHICLE, false, null);
 
             AnalyticsDecorator.instance.freeGiftButtonClick();
         }
@@ -40,11 +40,11 @@ namespace galveLix
         {
             base.open(delay, data);
 
-            if (SettingManager.instance.cups < 100) {
+            if (SettingManager.instance.cups < MarketController.WIN_VEHICLE_PRICE) {
                 stateDelayTransform.gameObject.SetActive(true);
                 stateReadyTransform.gameObject.SetActive(false);
 
-                int amount = 100 - SettingManager.instance.cups;
+                int amount = MarketController.WIN_VEHICLE_PRICE - SettingManager.instance.cups;
 
                 var txtAmountGO = stateDelayTransform.FindChild("AmountText");
                 var txtTextGO = stateDelayTransform.FindChild("Text");
