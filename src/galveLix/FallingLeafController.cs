@@ -13,8 +13,7 @@ namespace galveLix
 
 		public void Update()
 		{
-			Vector3 offset;
-			offset = new Vector3();
+			Vector3 offset = new Vector3();
 			offset.x = Mathf.Sin(Time.timeSinceLevelLoad*0.5f)*0.8f;
 			offset.z = Mathf.Cos(Time.timeSinceLevelLoad*0.5f)*0.8f;
 			transform.localPosition = _localPosition+offset;

@@ -342,7 +342,7 @@ namespace galveLix
         /// </summary>
         private void rotationDrift()
         {
-            _driftAngle += (_speed * 0.25f + 8f) * 1;
+            _driftAngle += _speed * 0.25f + 8f;
 
             if (_driftAngle > 360f) {
                 state = STATE_INDEFINITE;

@@ -54,8 +54,7 @@ namespace galveLix
 				GameObject subjectGameObject = obstacleManager.createSubject();
 				if (subjectGameObject)
 				{
-					Vector3 position;
-					position = new Vector3();
+					Vector3 position = new Vector3();
 					position.z = transform.position.z;
 					subjectGameObject.transform.localPosition = position;
 				}
@@ -64,8 +63,7 @@ namespace galveLix
 					GameObject concreteGameObject = obstacleManager.createConcrete(1f, false);
 					if (concreteGameObject)
 					{
-						Vector3 position;
-						position = new Vector3();
+						Vector3 position = new Vector3();
 						position.z = transform.position.z;
 						if (obstacleManager.prevObstacleConcreteRow == _stageLanes[0])
 						{
@@ -92,8 +90,7 @@ namespace galveLix
 						{
 							obstacleManager.hasObstacleReduction      = true;
 							//  put it close left or right side to road, so it could co-exist with concrete.
-							Vector3 position;
-							position = new Vector3();
+							Vector3 position = new Vector3();
 							position.x = _stageLanes[0];
 							position.z = transform.position.z;
 							obstacleReductionGameObject.transform.localPosition = position;
@@ -110,8 +107,7 @@ namespace galveLix
 					{
 						obstacleManager.hasOilPuddle = true;
 						
-						Vector3 position;
-						position = new Vector3();
+						Vector3 position = new Vector3();
 						position.x = _stageLanes[0];
 						position.z = transform.position.z;
 
@@ -130,8 +126,7 @@ namespace galveLix
 					GameObject spareGameObject = obstacleManager.createSpare();
 					if (spareGameObject)
 					{
-						Vector3 position;
-						position = new Vector3();
+						Vector3 position = new Vector3();
 						position.x = _stageLanes[0];
 						position.z = transform.position.z;
 						spareGameObject.transform.localPosition = position;
@@ -141,8 +136,7 @@ namespace galveLix
 					GameObject bonusGameObject = _stageLanes.Count > 0 ? obstacleManager.createBonus() : null;
 					if (bonusGameObject)
 					{
-						Vector3 position;
-						position = new Vector3();
+						Vector3 position = new Vector3();
 						position.x = _stageLanes[0];
 						position.z = transform.position.z;
 						bonusGameObject.transform.localPosition = position;
@@ -224,8 +218,7 @@ namespace galveLix
 			{
 				_utilityPole = ObjectPool.getInstance("UtilityPole");
 				_utilityPole.transform.SetParent( transform, false );
-				Vector3 position;
-				position = new Vector3();
+				Vector3 position = new Vector3();
 				position.x = -8.5f;
 				_utilityPole.transform.localPosition = position;
 			}

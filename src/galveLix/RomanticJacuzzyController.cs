@@ -44,7 +44,7 @@ namespace galveLix{
 			showerTransform.localScale = newShowerScale;
 			
 			Vector3 showerParticlePosition = showerParticleTransform.localPosition;
-			showerParticlePosition.y = 1.25f + Mathf.Cos(_showerParticleTime) * 1;
+			showerParticlePosition.y = 1.25f + Mathf.Cos(_showerParticleTime);
 			Vector3 showerParticleScale = Vector3.zero;
 			showerParticleScale.x = 0.5f + Mathf.Cos(Mathf.PI + _showerParticleTime) * 0.5f;
 			showerParticleScale.z = showerParticleScale.y = showerParticleScale.x;

@@ -131,7 +131,7 @@ namespace galveLix
 				}
 
 				Vector3 position = item.localPosition;
-				position.z = -((54f) * Mathf.Pow(1 * item.lerpPosition, 3));
+				position.z = -(54f * Mathf.Pow(item.lerpPosition, 3));
 				position.z -= (item.gap * item.index);
 				item.localPosition = position;
 

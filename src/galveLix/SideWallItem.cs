@@ -34,7 +34,7 @@ namespace galveLix
 			lerpPosition = 1f;
 			stageTime = showTime;
 
-			transform.localPosition = new Vector3(-0.036f, 0f, -(54f));
+			transform.localPosition = new Vector3(-0.036f, 0f, -54f);
 			transform.localRotation = Quaternion.identity;
 		}
 	}

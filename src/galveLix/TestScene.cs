@@ -19,7 +19,7 @@ namespace galveLix
         private void vehicleStats()
         {
             VehicleBase[] vehicleArray = FindObjectsOfType<VehicleBase>();
-            Console.trace(new object[] { "Vehicles: " + vehicleArray.Length });
+            Console.trace("Vehicles: " + vehicleArray.Length);
 
             string table = "\n";
             foreach (VehicleBase vehicle in vehicleArray)
@@ -50,7 +50,7 @@ namespace galveLix
                 table += "\n";
             }
 
-            Console.trace(new object[] { table });
+            Console.trace(table);
         }
 
         public void Start()
@@ -69,11 +69,11 @@ namespace galveLix
             // the plane or points away from it.
             if (groundPlane.Raycast(ray, out rayDistance))
             {
-                Console.trace(new object[] { "rayDistance: " + rayDistance });
+                Console.trace("rayDistance: " + rayDistance);
             }
             else
             {
-                Console.trace(new object[] { "Raycast false" });
+                Console.trace("Raycast false");
             }
 
             // Pushes along negative z with a magnitude of 10.
@@ -83,7 +83,7 @@ namespace galveLix
             VehicleRigidController controller = _brokenTransform.GetComponent<VehicleRigidController>();
             controller.addForce(force);
 
-            Console.trace(new object[] { "_cameraTransform: " + _cameraTransform });
+            Console.trace("_cameraTransform: " + _cameraTransform);
         }
 
         public void OnDrawGizmos()
